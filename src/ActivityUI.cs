@@ -388,7 +388,7 @@ public class ActivityUI : BaseUI
         if (eventCode == OpCode.get_activity)
         {
             CommObj<MapActivity> obj = null;
-            if (CommTool.ReadObj<CommObj<MapActivity>>(message.ToString(), ref obj))
+            if (CommTool.ReadObj<CommObj<MapActivity>>(message.ToString(), out obj))
             {
                 if (obj.code == 1)
                 {
@@ -406,7 +406,7 @@ public class ActivityUI : BaseUI
         if (eventCode == OpCode.get_activity_item)
         {
             CommObj<TastModel> obj = null;
-            if (CommTool.ReadObj<CommObj<TastModel>>(message.ToString(), ref obj))
+            if (CommTool.ReadObj<CommObj<TastModel>>(message.ToString(), out obj))
             {
                 if (obj.code == 1)
                 {

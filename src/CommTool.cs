@@ -25,8 +25,9 @@ class CommTool
     /// <param name="str"></param>
     /// <param name="obj"></param>
     /// <returns></returns>
-    public static bool ReadObj<T>(string str, ref T obj)
+    public static bool ReadObj<T>(string str, out T obj)
     {
+        obj = default(T);
         if (!string.IsNullOrEmpty(str))
         {
             try

@@ -376,6 +376,24 @@ public class HallUI: BaseUI
             }
         }
     }
+    /// <summary>
+    /// Fills the top bar from the account and shows the active role with its name.
+    /// </summary>
+    void InitPlayerInfo()
+    {
+        data_account_instance account = Player.account_data.account_instance;
+        txt_nick.text = account.account_nick_name;
+        txt_level.text = "LV." + account.account_level;
+        txt_gold.text = account.account_current_coin + "";
+        txt_zuan.text = (account.account_current_diamond + account.account_current_gold) + "";
+        UIManager.GetInstance().LoadAsyncImage(account.account_head_image, GameTool.FindTheChild(com_top, "img_head").GetComponent<Image>());
+        data_role_instance role = Player.account_data.role_instance_list.Find(q => q.role_state == 1);
+        if (role != null)
+        {
+            SetCurrentRoleModel(role.role_template_id.Value, user_role_model, EAnimation.stand, txt_role_name);
+        }
+    }
+
     public void UpdateCoin()
     {
         Text txt_gold_Comp = GameTool.FindTheChild(com_top, "txt_gold").GetComponent<Text>();

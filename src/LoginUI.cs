@@ -195,7 +195,7 @@ public class LoginUI : UICore.BaseUI
         {
             CommObj<string> data = null;
             /** 解包处理 */
-            if (CommTool.ReadObj<CommObj<string>>(message.ToString(), ref data))
+            if (CommTool.ReadObj<CommObj<string>>(message.ToString(), out data))
             {
                 if (data.code > 0)
                 {
@@ -221,7 +221,7 @@ public class LoginUI : UICore.BaseUI
         {
             CommObj<string> data = null;
             /** 解包处理 */
-            if (CommTool.ReadObj<CommObj<string>>(message.ToString(), ref data))
+            if (CommTool.ReadObj<CommObj<string>>(message.ToString(), out data))
             {
                 if (data.code == 1)
                 {
@@ -239,7 +239,7 @@ public class LoginUI : UICore.BaseUI
         {
             CommObj<map_account_data> data = null;
             /** 解包处理 */
-            if (CommTool.ReadObj<CommObj<map_account_data>>(message.ToString(), ref data))
+            if (CommTool.ReadObj<CommObj<map_account_data>>(message.ToString(), out data))
             {
                 if (data.code == 1)
                 {

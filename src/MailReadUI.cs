@@ -102,7 +102,7 @@ public class MailReadUI : BaseUI
         {
             BridaNo.Model.CommObj<BridaNo.Model.map_win> data = null;
             /** 解包处理 */
-            if (CommTool.ReadObj<BridaNo.Model.CommObj<BridaNo.Model.map_win>>(message.ToString(), ref data))
+            if (CommTool.ReadObj<BridaNo.Model.CommObj<BridaNo.Model.map_win>>(message.ToString(), out data))
             {
                 if (data.code == 1)
                 {
@@ -121,7 +121,7 @@ public class MailReadUI : BaseUI
         {
             BridaNo.Model.CommObj<string> data = null;
             /** 解包处理 */
-            if (CommTool.ReadObj<BridaNo.Model.CommObj<string>>(message.ToString(), ref data))
+            if (CommTool.ReadObj<BridaNo.Model.CommObj<string>>(message.ToString(), out data))
             {
                 if (data.code == 1)
                 {

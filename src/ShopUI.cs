@@ -183,7 +183,7 @@ public class ShopUI : BaseUI
         if (eventCode == OpCode.get_shop_buy)
         {
             CommObj<map_win> data = null;
-            if (CommTool.ReadObj<CommObj<map_win>>(message.ToString(), ref data))
+            if (CommTool.ReadObj<CommObj<map_win>>(message.ToString(), out data))
             {
                 // Only code 1 updates the player's state and shows the success toast; other codes
                 // and parse failures give no feedback here.

@@ -299,7 +299,7 @@ public class SurvivalUI : BaseUI
         if (eventCode == OpCode.get_single_questionx)
         {
             CommObj<template_question> c_data = null;
-            if (CommTool.ReadObj(message.ToString(), ref c_data) && c_data.code == RetCode.success.GetHashCode())
+            if (CommTool.ReadObj(message.ToString(), out c_data) && c_data.code == RetCode.success.GetHashCode())
             {
                 showquestion(c_data.data);
             }
@@ -308,7 +308,7 @@ public class SurvivalUI : BaseUI
         if (eventCode == OpCode.answer_single_questionx)
         {
             CommObj<AnswerNext> c_data = null;
-            if (CommTool.ReadObj(message.ToString(), ref c_data) && c_data.code == RetCode.success.GetHashCode())
+            if (CommTool.ReadObj(message.ToString(), out c_data) && c_data.code == RetCode.success.GetHashCode())
             {
                 StartCoroutine(BattleSig(c_data.data));
             }
@@ -382,7 +382,7 @@ public class SurvivalUI : BaseUI
             PlayAudio(EMusic.right.ToString());
             is_fail = false;
             CommObj<template_question> c_data = null;
-            if (CommTool.ReadObj(nextjson, ref c_data) && c_data.code == RetCode.success.GetHashCode())
+            if (CommTool.ReadObj(nextjson, out c_data) && c_data.code == RetCode.success.GetHashCode())
             {
                 next_question = c_data.data;
             }
@@ -425,7 +425,7 @@ public class SurvivalUI : BaseUI
         if (answerNext.curAnswer.right == EAnswer.right.GetHashCode())
         {
             CommObj<template_question> c_data = null;
-            if (CommTool.ReadObj(nextjson, ref c_data) && c_data.code == RetCode.success.GetHashCode())
+            if (CommTool.ReadObj(nextjson, out c_data) && c_data.code == RetCode.success.GetHashCode())
             {
                 next_question = c_data.data;
             }
@@ -443,7 +443,7 @@ public class SurvivalUI : BaseUI
         else
         {
             CommObj<int> r_data = null;
-            if (CommTool.ReadObj(nextjson, ref r_data))
+            if (CommTool.ReadObj(nextjson, out r_data))
             {
                 var winobjImg = GameTool.FindTheChild(obj_account, "img_win").gameObject;
                 var faileobjImg = GameTool.FindTheChild(obj_account, "img_fail").gameObject;

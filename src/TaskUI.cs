@@ -99,7 +99,7 @@ public class TaskUI : BaseUI
             // A reply that fails to parse is dropped with no message. Only a parsed reply with a
             // non-ok code shows a toast.
             CommObj<List<data_task_instance>> temp_obj = null;
-            if (CommTool.ReadObj(message.ToString(), ref temp_obj))
+            if (CommTool.ReadObj(message.ToString(), out temp_obj))
             {
                 if (temp_obj.code == (int)Rsp_Code.ok)
                 {
@@ -117,7 +117,7 @@ public class TaskUI : BaseUI
         if (eventCode == BridaNo.Model.OpCode.get_task_earn)
         {
             CommObj<TastModel> temp_obj = null;
-            if (CommTool.ReadObj(message.ToString(), ref temp_obj))
+            if (CommTool.ReadObj(message.ToString(), out temp_obj))
             {
                 if (temp_obj.code == (int)Rsp_Code.ok)
                 {
@@ -138,7 +138,7 @@ public class TaskUI : BaseUI
         if (eventCode == BridaNo.Model.OpCode.share_back)
         {
             CommObj<string> temp_obj = null;
-            if (CommTool.ReadObj(message.ToString(), ref temp_obj)) //只用关注返回值的code值
+            if (CommTool.ReadObj(message.ToString(), out temp_obj)) //只用关注返回值的code值
             {
                 // On success the task list is fetched again so the share task's new state shows. A
                 // failed share stays silent.

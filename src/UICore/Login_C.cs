@@ -27,6 +27,7 @@ namespace UICore
     {
         KeepAbove,     //无视其他UI的设定，置于最顶层
         Normal,        //根据其他UI的设定
+        BackGroundUI,  //背景层，不进返回栈
     }
 
     /// <summary>
@@ -64,6 +65,39 @@ namespace UICore
     {
         right,
         wrong,
+    }
+
+    public enum EPlayerPos
+    {
+        left,
+        right,
+    }
+
+    public enum ERoleStatus
+    {
+        enable = 1,
+    }
+
+    public enum ESkinStatus
+    {
+        enable = 1,
+    }
+
+    public enum RetCode
+    {
+        success = 1,
+    }
+
+    public enum Rsp_Code
+    {
+        ok = 1,
+    }
+
+    public enum data_task_state
+    {
+        running = 1,
+        onComplete = 2,
+        finished = 3,
     }
 
     public enum EEventType

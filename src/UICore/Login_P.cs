@@ -49,5 +49,7 @@ namespace UICore
         /// Add new screens after this one so existing ids keep their values.
         /// </summary>
         MailReadUI, //邮件阅读界面
+
+        BaseUI = NullUI, //无上一个界面
     }
 }

@@ -206,9 +206,10 @@ namespace UICore
                 if (state == ResponseState.Success)
                 {
                     string hashJson = MiniJSON.jsonEncode (result);
-                    if (CommTool.ReadObj<BridaNo.Model.wxback> (hashJson, ref wx)) {
+                    if (CommTool.ReadObj<BridaNo.Model.wxback> (hashJson, out wx)) {
                         wx.code = 1;
                     } else {
+                        wx = new BridaNo.Model.wxback();
                         wx.code = 0;
                         wx.errormsg = "解析出错";
                     }
@@ -1380,7 +1381,7 @@ namespace UICore
                 string str = System.IO.File.ReadAllText(path);
                 if (!string.IsNullOrEmpty(str))
                 {
-                    CommTool.ReadObj<Config_Player>(str,ref obj);
+                    CommTool.ReadObj<Config_Player>(str,out obj);
                 }                
             }
             // A missing, empty or unparsable file gives default settings, never null.
@@ -1407,7 +1408,7 @@ namespace UICore
                 string str = System.IO.File.ReadAllText(path);
                 if (!string.IsNullOrEmpty(str))
                 {
-                    CommTool.ReadObj<List<MapMail>>(str,ref objls);
+                    CommTool.ReadObj<List<MapMail>>(str,out objls);
                 }
             }
             // Returns an empty list rather than null when there is no saved mail.

@@ -1,0 +1,7 @@
+/// <summary>
+/// A named message with a payload, the parameter of BaseUI's RecData, OnOpen, OnClose and
+/// BackClieck.
+/// </summary>
+public class Notification
+{
+}
