@@ -9,11 +9,28 @@ public class GameStart : MonoBehaviour
     GameObject uiCanvas;
 
     /// <summary>
-    /// Awake does no work, so attaching this component changes nothing.
+    /// Builds the start scene: the Canvas with the login screen in it, the UI manager with its
+    /// inspector references set before it wakes, and the object that takes native callbacks.
     /// </summary>
     private void Awake()
     {
+        uiCanvas = new GameObject("Canvas");
+        uiCanvas.AddComponent<RectTransform>();
+        AssetBundle bundle = AssetBundle.LoadFromFile(Application.streamingAssetsPath + "/download/ui/loginui.assetbundle");
+        Instantiate(bundle.LoadAsset<GameObject>("loginui"), uiCanvas.transform);
+        bundle.Unload(false);
 
+        GameObject manager = new GameObject("UIManager");
+        manager.SetActive(false);
+        UICore.UIManager uiManager = manager.AddComponent<UICore.UIManager>();
+        uiManager.ssdk = manager.AddComponent<cn.sharesdk.unity3d.ShareSDK>();
+        uiManager.backgrounmic = manager.AddComponent<AudioSource>();
+        uiManager.backgrounmic.loop = true;
+        uiManager.uiRootTrans = uiCanvas.transform;
+        manager.SetActive(true);
+        uiManager.setDesignContentScale();
+
+        new GameObject("MobleBack").AddComponent<MobleBack>();
     }
 
 }

@@ -74,6 +74,12 @@ namespace UnityStandIn
             return scene.FindAll(g => !g.destroyed && g.transform.parent == null);
         }
 
+        /// <summary>The components of an object, its Transform first.</summary>
+        public static IReadOnlyList<Component> Components(GameObject go)
+        {
+            return go.components;
+        }
+
         // ---------------------------------------------------------------- messages
 
         private static MethodInfo FindMessage(Type type, string name)

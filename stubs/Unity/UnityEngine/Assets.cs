@@ -67,7 +67,10 @@ namespace UnityEngine
             {
                 return null;
             }
-            asset.name = assetName;
+            if (!(asset is GameObject))
+            {
+                asset.name = assetName;
+            }
             return asset;
         }
 
