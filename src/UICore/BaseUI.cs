@@ -68,14 +68,14 @@ namespace UICore
         }
 
         /// <summary>
-        /// Screens under the background root, and screens in NoReturn mode, stay out of the return
-        /// stack.
+        /// Only screens under the normal root enter the return stack: screens kept above them or
+        /// under the background root, and screens in NoReturn mode, stay out of it.
         /// </summary>
         public bool IsNeedUpdateStack
         {
             get
             {
-                if (uiType.rootType == EUIRootType.BackGroundUI)
+                if (uiType.rootType != EUIRootType.Normal)
                 {
                     return false;
                 }

@@ -1,7 +1,7 @@
 // Stand-in for the phone and the Unity player: sets the data folders, points the game's server
-// addresses at the server stand-in, starts the game from GameStart and runs about 30 frames a
-// second. It reads one command a line from standard input (tap, type, slide, send, net, wait,
-// look, quit) and runs the game a second after each.
+// addresses at the server stand-in (in this process unless GAME_SERVER names one), starts the game
+// from GameStart and runs about 30 frames a second. It reads one command a line from standard input
+// (tap, type, slide, send, net, wait, look, quit) and runs the game a second after each.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -28,7 +28,13 @@ public static class Program
         Directory.CreateDirectory(Engine.PersistentDataPath);
         Engine.StreamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 
-        string server = Environment.GetEnvironmentVariable("GAME_SERVER") ?? "127.0.0.1:1";
+        string server = Environment.GetEnvironmentVariable("GAME_SERVER");
+        if (server == null)
+        {
+            GameServerStandIn.GameServer local = new GameServerStandIn.GameServer(Engine.StreamingAssetsPath);
+            local.Start();
+            server = "127.0.0.1:" + local.Port;
+        }
         PointAddressesAt(server);
 
         new GameObject("GameStart").AddComponent<GameStart>();

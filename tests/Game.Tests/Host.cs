@@ -5,6 +5,7 @@ using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using GameServerStandIn;
 using Xunit;
 
 public sealed class Host : IDisposable
@@ -33,7 +34,29 @@ public sealed class Host : IDisposable
         process.BeginErrorReadLine();
     }
 
+    /// <summary>A host that talks to server.</summary>
+    public Host(GameServer server, string dataDir = null) : this("127.0.0.1:" + server.Port, dataDir)
+    {
+    }
+
+    /// <summary>A server stand-in on a free port, on the game's own tables.</summary>
+    public static GameServer StartServer()
+    {
+        GameServer server = new GameServer(Path.Combine(AppContext.BaseDirectory, "StreamingAssets"));
+        server.Start();
+        return server;
+    }
+
     public string DataDir { get; private set; }
+
+    /// <summary>Logs in with an account of that name, which the server makes first, and waits for the lobby.</summary>
+    public string LogIn(GameServer server, string name)
+    {
+        server.CreateAccount(name, "pass1234");
+        WaitFor("btn_login_pt");
+        Do("tap btn_login_pt", "type txt_account " + name, "type txt_password pass1234", "tap btn_login");
+        return WaitFor("txt_nick \"" + name + "\"");
+    }
 
     /// <summary>What the game logged so far.</summary>
     public string Log
