@@ -109,6 +109,15 @@ namespace GameServerStandIn
             }
         }
 
+        /// <summary>Makes two accounts that are not related yet friends, as a request and its agreement would.</summary>
+        public void MakeFriends(int a, int b)
+        {
+            lock (gate)
+            {
+                friendships.Add(new Friendship { Apply = a, Receive = b, State = 2 });
+            }
+        }
+
         Friendship Relation(int a, int b)
         {
             return friendships.Find(x => (x.Apply == a && x.Receive == b) || (x.Apply == b && x.Receive == a));
