@@ -138,7 +138,7 @@ public class MailReadUI : BaseUI
     private void DelLocalEmail()
     {
         UIManager.GetInstance().GetBaseUI(EUiId.MailUI).PushPara(mail.mail_instance_id);
-        Player.mail_local.Remove(mail);
+        Player.mail_local.RemoveAll(q => q.mail_instance_id == mail.mail_instance_id);
         UIManager.GetInstance().SaveMailLocal(Player.mail_local);
         RemoveUI();
     }

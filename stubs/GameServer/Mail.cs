@@ -1,6 +1,9 @@
 // Server stand-in, mail server part: mails after a cursor, read, delete, read all, the notice, and
 // (on the logic server) taking a mail's goods. States: 1 unread, 2 read, 3 read with goods not
-// taken, 4 goods taken, 5 deleted.
+// taken, 4 goods taken, 5 deleted. The game drops a mail from its copy of the mailbox once its goods
+// are taken, and every mail below state 4 on taking all; mail_get cannot remove a mail from that
+// copy, so those mails are deleted here too (else a poll from a lower cursor brings them back), and
+// no mail stays in state 4.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,6 +28,15 @@ namespace GameServerStandIn
                 mail_receive_id = a.Id,
                 list_goods = goods,
             });
+        }
+
+        /// <summary>For tests: sends the account a mail without goods.</summary>
+        public void SendMail(int accountId, string title, string content)
+        {
+            lock (gate)
+            {
+                SendMail(accounts[accountId], title, content, new List<MailGoods>());
+            }
         }
 
         static List<MapMail> Kept(Account a)
@@ -102,7 +114,7 @@ namespace GameServerStandIn
             return Ok(notice + (waiting > 0 ? "，你有" + waiting + "封未读邮件。" : "。"));
         }
 
-        /// <summary>Grants a mail's goods to the account: items, and coins for the coin goods.</summary>
+        /// <summary>Grants a mail's goods to the account (items, and coins for the coin goods) and deletes the mail.</summary>
         map_win Claim(Account a, MapMail m)
         {
             var win = new map_win();
@@ -110,7 +122,7 @@ namespace GameServerStandIn
             {
                 Grant(a, g.goods_template_id, g.goods_number, win);
             }
-            m.mail_state = 4;
+            m.mail_state = 5;
             win.account_instance = Pub(a);
             return win;
         }
@@ -126,15 +138,18 @@ namespace GameServerStandIn
             return Ok(Claim(a, m), "领取成功");
         }
 
+        /// <summary>Takes the goods of every mail below state 4; the others of them are deleted too, as the game drops them.</summary>
         Reply MailItemGetAll(JObject req)
         {
             Account a = Acc(req);
-            var open = a.Mails.Where(m => m.list_goods.Count > 0 && m.mail_state >= 1 && m.mail_state <= 3).ToList();
-            if (open.Count == 0)
+            var open = a.Mails.Where(m => m.mail_state < 4).ToList();
+            if (!open.Any(m => m.list_goods.Count > 0))
             {
                 throw new Refusal(2, "没有可领取的附件");
             }
-            return Ok(open.Select(m => Claim(a, m)).ToList(), "领取成功");
+            var wins = open.Where(m => m.list_goods.Count > 0).Select(m => Claim(a, m)).ToList();
+            open.ForEach(m => m.mail_state = 5);
+            return Ok(wins, "领取成功");
         }
     }
 }
