@@ -1587,9 +1587,9 @@ namespace UICore
                 if (det == null) {
                     Player.account_data.skin_instance_list.Add (skin_item);
                 } else {
-                    // Assigning to det replaces only the local reference. The entry already in the
-                    // list is not changed.
-                    det = skin_item;
+                    // One already owned is replaced in the list by the new entry, so its new
+                    // state (and, below, an item's new stack count) is kept.
+                    Player.account_data.skin_instance_list[Player.account_data.skin_instance_list.IndexOf (det)] = skin_item;
                 }
             }
             foreach (data_item_instance list_item in data.list_sitem) {
@@ -1599,7 +1599,7 @@ namespace UICore
                 if (det == null) {
                     Player.account_data.item_instance_list.Add (list_item);
                 } else {
-                    det = list_item;
+                    Player.account_data.item_instance_list[Player.account_data.item_instance_list.IndexOf (det)] = list_item;
                 }
             }
             GetInstance().processSocketMsg(new SocketMsg (OpCode.coin_update,1));
