@@ -146,8 +146,7 @@ public class RankUI : BaseUI
                 GameTool.FindTheChild(dragondata, "txt_rank").parent.gameObject.SetActive(true);
             }
             GameTool.FindTheChild(dragondata, "txt_name").GetComponent<Text>().text = item.account_nick_name;
-            // The level field shows the account id, not a level.
-            GameTool.FindTheChild(dragondata, "txt_level").GetComponent<Text>().text = item.account_instance_id.ToString();
+            GameTool.FindTheChild(dragondata, "txt_level").GetComponent<Text>().text = item.account_level.ToString();
             GameTool.FindTheChild(dragondata, "txt_ls").GetComponent<Text>().text = item.win_clain_top.ToString();
             UIManager.GetInstance().LoadAsyncImage(item.account_head_image, GameTool.FindTheChild(dragondata, "img_head").GetComponent<Image>());
             dragondata.SetActive(true);

@@ -189,6 +189,7 @@ public class ShopTests
                 string week = host.WaitFor("item_rank(Clone)/txt_name \"player01\"");
                 Assert.Equal(new[] { "player02 2", "player01 0" }, Rows(week));
                 Assert.Contains("item_rank(Clone)/img_rank image rank2", week);
+                Assert.Contains("item_rank(Clone)/txt_level \"1\"", week);
 
                 AnswerRight(server, server.FindAccount("player01"), 3);
                 host.Do("tap tg_month");
