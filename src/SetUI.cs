@@ -29,8 +29,8 @@ public class SetUI : BaseUI
 
         BindClick(gameObject, new string[] { "btn_close", "btn_phone","btn_exit"});
 
-        // Sliders are filled from the saved config before IniUIData runs, so they open at the
-        // stored volumes.
+        // Sliders and switches are filled from the saved config before IniUIData runs, so they
+        // open at the stored volumes and settings.
         IntiVolumeData();
         IniUIData();
     }
@@ -39,6 +39,8 @@ public class SetUI : BaseUI
     {
         volume_music.value = UIManager.GetInstance().Player_Config.music_volume;
         volume_effect.value = UIManager.GetInstance().Player_Config.effect_volume;
+        tgmusic_set.isOn = UIManager.GetInstance().Player_Config.music;
+        tgeffect_set.isOn = UIManager.GetInstance().Player_Config.effect;
 
 
     }

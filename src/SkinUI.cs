@@ -557,7 +557,7 @@ public class SkinUI : BaseUI
                     // 使用中 instead of 已穿戴, and state 2 reads 已拥有 instead of 未穿戴.
                     foreach (data_skin_instance item in comm_skin_item.data.list_skin)
                     {
-                        GameObject dragon_root = GameTool.FindTheChild(skin_scroll, "skin_" + item.skin_template_id).gameObject;
+                        GameObject dragon_root = GameTool.FindTheChild(skin_scroll, "skin_" + item.skin_template_id)?.gameObject;
                         if (dragon_root != null)
                         {
                             if (item.skin_state == 1)

@@ -491,8 +491,9 @@ namespace UICore
                 return;
             }
 
-            // The volume setting is stored on a 0–100 scale. For example, 80 becomes 0.8.
-            backgrounmic.volume = Player_Config.music_volume*1.0f/100;
+            // The volume setting is stored on a 0–100 scale. For example, 80 becomes 0.8. Music
+            // switched off stays silent, as SetUI.Set_TgmusicChange leaves it.
+            backgrounmic.volume = Player_Config.music ? Player_Config.music_volume*1.0f/100 : 0;
             backgrounmic.clip = dicAudio [backname];
             backgrounmic.Play();
         }

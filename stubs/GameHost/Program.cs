@@ -216,13 +216,14 @@ public static class Program
         }
         if (skeleton != null && skeleton.AnimationState.GetCurrent(0) != null)
         {
-            shown.Add("spine " + skeleton.AnimationState.GetCurrent(0).animation.name);
+            shown.Add("spine " + skeleton.AnimationState.GetCurrent(0).animation.name
+                + (string.IsNullOrEmpty(skeleton.skeletonDataAsset.name) ? "" : " skeleton " + skeleton.skeletonDataAsset.name));
         }
         foreach (Component c in Engine.Components(go))
         {
             if (c is AudioSource a && a.isPlaying)
             {
-                shown.Add("plays " + a.clip.name);
+                shown.Add("plays " + a.clip.name + (a.volume == 1f ? "" : " volume " + a.volume.ToString(CultureInfo.InvariantCulture)));
             }
         }
         if (shown.Count > 0)

@@ -77,6 +77,11 @@ namespace UnityStandIn
             }
             Type type = FindType(words[0]);
             Component c = go.AddComponent(type);
+            if (c is Spine.Unity.SkeletonGraphic skeleton)
+            {
+                // The skeleton asset the prefab shows, named after its object (look prints it).
+                skeleton.skeletonDataAsset.name = go.name;
+            }
             foreach (string word in words.Skip(1))
             {
                 int eq = word.IndexOf('=');
