@@ -21,7 +21,7 @@ public class ShopTests
             {
                 host.LogIn(server, "player01");
                 int id = server.FindAccount("player01");
-                server.SetBalance(id, 300, 20, 50);
+                server.SetBalance(id, 500, 20, 50);
                 host.Do("tap btn_mall");
                 string shop = host.WaitFor("shop_3/txt_num \"200\"");
                 Assert.Contains("item_shop(Clone)/txt_name \"提示卡\"", shop);
@@ -32,21 +32,25 @@ public class ShopTests
                 Assert.Contains("item_shop(Clone)/txt_guanzhu", shop);
                 Assert.DoesNotContain("shop_4", shop);
 
-                host.Do("tap shop_1");
+                host.Do("tap shop_3");
                 string screen = host.WaitFor("txt_msg \"购买成功\"");
-                Assert.Contains("ComTopUI/txt_gold \"200\"", screen);
-                Assert.Contains("ShopUI(Clone)/txt_gold \"200\"", screen);
-                host.Do("tap toast_bg", "tap shop_1");
+                Assert.Contains("ComTopUI/txt_gold \"300\"", screen);
+                Assert.Contains("ShopUI(Clone)/txt_gold \"300\"", screen);
+                host.Do("tap toast_bg", "tap shop_3");
                 host.WaitFor("ComTopUI/txt_gold \"100\"");
-                Assert.Equal(2, ItemCount(server, id, 1001));
+                Assert.Equal(2, ItemCount(server, id, 1003));
 
                 host.Do("tap toast_bg", "tap shop_3");
                 screen = host.WaitFor("txt_msg \"金币不足\"");
                 Assert.Contains("ShopUI(Clone)/txt_gold \"100\"", screen);
-                Assert.Equal(0, ItemCount(server, id, 1003));
+                Assert.Equal(2, ItemCount(server, id, 1003));
 
                 host.Do("tap toast_bg", "tap btn_charge");
                 host.WaitFor("ChargeUI(Clone)/charge_scroll/Content/charge_1/txt_charge \"X60\"");
+
+                // The game keeps the bought count too: the skin that needs three shards sees two.
+                host.Do("tap btn_close", "tap btn_close", "tap user_role", "tap tg_all", "tap role_2", "tap btn_left", "tap skin_101");
+                host.WaitFor("temple-txt(Clone) \"3(消耗)/2(剩余)\"");
             }
         }
         finally
