@@ -24,6 +24,9 @@ public class GameStart : MonoBehaviour
         manager.SetActive(false);
         UICore.UIManager uiManager = manager.AddComponent<UICore.UIManager>();
         uiManager.ssdk = manager.AddComponent<cn.sharesdk.unity3d.ShareSDK>();
+        // PlaySound plays the sound effects on the manager's first AudioSource, so the music gets
+        // a second one: with one source, every effect replaced the music.
+        manager.AddComponent<AudioSource>();
         uiManager.backgrounmic = manager.AddComponent<AudioSource>();
         uiManager.backgrounmic.loop = true;
         uiManager.uiRootTrans = uiCanvas.transform;

@@ -23,7 +23,7 @@ public class HallUI: BaseUI
     /// Sprite names for the selectable modes. The start button later reads the chosen mode back
     /// from the shown sprite's name, so each entry must match a sprite name exactly.
     /// </summary>
-    string[] list_game_choice = new string[] { "md_single", "md_hy"};
+    string[] list_game_choice = new string[] { "md_single", "md_hy", "md_suv", "md_stage"};
 
     GameObject btn_start, btn_mail;
 
@@ -451,13 +451,17 @@ public class HallUI: BaseUI
             Player.template_map_instance = Singleton<DataController>.Instance.list_map[nc];
             if (cur_sel_mode == "md_single")
             {
-                PostMessage(GameDefine.http_logic, "{type:\"enter_single_stagex\",account_instance_id:" + Player.uid + "}");
+                PostMessage(GameDefine.http_logic, "{type:\"enter_single_stage\",account_instance_id:" + Player.uid + "}");
                 UIManager.GetInstance().ShowUI(EUiId.LoadUI, null);
             }
             else if (cur_sel_mode == "md_suv")
             {
                 PostMessage(GameDefine.http_logic, "{type:\"enter_single_stagex\",account_instance_id:" + Player.uid + "}");
                 UIManager.GetInstance().ShowUI(EUiId.LoadUI, null);
+            }
+            else if (cur_sel_mode == "md_stage")
+            {
+                PostMessage(GameDefine.http_logic, "{type:\"get_stage_data\",account_instance_id:" + Player.uid + "}");
             }
             else
             {

@@ -63,7 +63,7 @@ namespace UICore
 
     public enum EAnswer
     {
-        right,
+        right = 1,
         wrong,
     }
 
