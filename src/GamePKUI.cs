@@ -711,6 +711,7 @@ public class GamePKUI : RoomUI
 	private IEnumerator TimeLess()
 	{
 		int all_time = this.second_time;
+		int asked = this.question_template_id;
 		// Counts down from second_time to 0, one real second per step. The countdown image only
 		// appears in the last six steps (5..0), which assumes sprites time_less_0..time_less_5
 		// exist. After step 0 the answer is sent, falling back to the side the avatar is standing
@@ -722,6 +723,11 @@ public class GamePKUI : RoomUI
 				this.PlayAudio (Enum.GetName(typeof(UICore.EMusic), UICore.EMusic.time));
 			}
 			yield return new WaitForSecondsRealtime (1f);
+			// Once the next question is shown it has its own countdown; this one ends, so it does
+			// not hide the new question's buttons.
+			if (asked != this.question_template_id) {
+				yield break;
+			}
 			if (i == 0) {
 				Role role = list_role.Find ((Role q) => {
 					return q.is_me == true;

@@ -99,7 +99,9 @@ public class RoomUI : BaseUI, WebSocketUnityDelegate
 
     public void OnWebSocketUnityOpen(string sender)
     {
-        Senddata("{type:\"friend_list\",account_instance_id:\"10000005\"}");
+        // Queued rather than dispatched, so the room screens send enter_single_stage_one from
+        // Update on the main thread.
+        UIManager.GetInstance().SocketMsgQueue.Enqueue(new SocketMsg(OpCode.room_connect_open, 1));
     }
 
 

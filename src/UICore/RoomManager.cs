@@ -19,5 +19,14 @@ namespace UICore
             }
             return instance;
         }
+
+        /// <summary>
+        /// Opens no socket when made: the room socket opens on the WsConnectChat that follows a
+        /// room_create or room_join reply.
+        /// </summary>
+        public override void InitUIOnAwake()
+        {
+            IniUIData();
+        }
     }
 }
