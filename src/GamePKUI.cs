@@ -352,6 +352,7 @@ public class GamePKUI : RoomUI
 	{
 		this.less_time.SetActive(false);
 		this.ShowChoose(false);
+		this.ChooseAnswer(answer);
 	}
 
 	public override void Execute(OpCode eventCode, object message)
@@ -726,6 +727,13 @@ public class GamePKUI : RoomUI
 			// Once the next question is shown it has its own countdown; this one ends, so it does
 			// not hide the new question's buttons.
 			if (asked != this.question_template_id) {
+				yield break;
+			}
+			// Once the round is judged (this player is out and swept, or the next question has
+			// come) the countdown ends with its image and the buttons, and sends nothing more.
+			if (this.is_fail || asked != this.next_question.question_template_id) {
+				this.less_time.SetActive(false);
+				this.ShowChoose(false);
 				yield break;
 			}
 			if (i == 0) {

@@ -429,12 +429,25 @@ public class MatchOnUI : BaseUI
 
     private IEnumerator BattleSig(AnswerNext answerNext)
     {
+        // Normalises nextjson to a JSON string so CommTool.ReadObj can parse it, either as a next
+        // question or as the end-of-run payload.
+        JToken actObj = (JToken)JsonConvert.DeserializeObject(answerNext.nextjson.ToString());
+        string ls_pdata = JsonConvert.SerializeObject(actObj);
         // right == 1 means the answer was correct; every other value counts as a failure and ends
-        // the run.
+        // the run. The next question is held before the sweep, as UpdateRoleMove shows it once the
+        // runners are in.
         if (answerNext.curAnswer.right == 1)
         {
             PlaySoundByKey(Enum.GetName(typeof(EMusic), EMusic.right));
             is_fail = false;
+            CommObj<template_question> question;
+            if (CommTool.ReadObj(ls_pdata, out question))
+            {
+                if (question.code == 1)
+                {
+                    next_question = question.data;
+                }
+            }
         }
         else
         {
@@ -467,21 +480,8 @@ public class MatchOnUI : BaseUI
             yield return new WaitForSecondsRealtime(2.0f);
         }
 
-        // Normalises nextjson to a JSON string so CommTool.ReadObj can parse it, either as a next
-        // question or as the end-of-run payload.
-        JToken actObj = (JToken)JsonConvert.DeserializeObject(answerNext.nextjson.ToString());
-        string ls_pdata = JsonConvert.SerializeObject(actObj);
         if (answerNext.curAnswer.right == 1)
         {
-            CommObj<template_question> question;
-            if (CommTool.ReadObj(ls_pdata, out question))
-            {
-                if (question.code == 1)
-                {
-                    next_question = question.data;
-                }
-            }
-
             Player.account_data.account_instance.account_current_coin = answerNext.curAnswer.account_current_coin;
             Player.account_data.account_instance.account_current_exp = answerNext.curAnswer.account_current_exp;
             // Run experience builds up from the on-screen value, so txt_exp must always hold a
@@ -846,9 +846,10 @@ public class MatchOnUI : BaseUI
 
     private IEnumerator MovePlayers(MoveNum rm)
     {
+        // A batch stops once its side has no role left to move.
         if (rm.right_num > 0)
         {
-            for (int i = 0; i < rm.right_num; i++)
+            for (int i = 0; i < rm.right_num && role_move.list_right.Count > 0; i++)
             {
                 List<GameObject> listObj = role_move.list_right;
                 int index = Random.Range(0, listObj.Count);
@@ -910,7 +911,7 @@ public class MatchOnUI : BaseUI
 
         if (rm.fail_num > 0)
         {
-            for (int i = 0; i < rm.fail_num; i++)
+            for (int i = 0; i < rm.fail_num && role_move.list_fail.Count > 0; i++)
             {
                 List<GameObject> listObj = role_move.list_fail;
                 int index = Random.Range(0, listObj.Count);

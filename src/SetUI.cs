@@ -83,11 +83,11 @@ public class SetUI : BaseUI
         UIManager.GetInstance().SaveConfig();
 
         // Only music is applied live; a slider at 40 gives the background source a volume of 40 *
-        // 1.0f / 100 = 0.4.
+        // 1.0f / 100 = 0.4. Music switched off stays silent, as PlayBackMic leaves it.
         if (type==0)
         {
             // The 1.0f factor forces float division; plain 40 / 100 would give 0.
-            UIManager.GetInstance().backgrounmic.volume = UIManager.GetInstance().Player_Config.music_volume*1.0f/100;
+            UIManager.GetInstance().backgrounmic.volume = UIManager.GetInstance().Player_Config.music ? UIManager.GetInstance().Player_Config.music_volume*1.0f/100 : 0;
         }
     }
 

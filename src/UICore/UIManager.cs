@@ -607,8 +607,7 @@ namespace UICore
         private System.Collections.IEnumerator LoadFirstData(List<LoadRes> loadRes,System.Action actend)
         {
             int allcount = loadRes.Count;
-            // cur starts at 1, so the first tick shows 1 of the total. The format string puts the
-            // total before the current index.
+            // cur starts at 1, so the first tick shows 1 of the total.
             int cur = 1;
             if (dicsprite == null) {
                 dicsprite = new Dictionary<string, Sprite>();
@@ -624,7 +623,7 @@ namespace UICore
             }
 
             foreach (LoadRes loaditem in loadRes) {
-                LoginUI.Instance.SetProgress (string.Format("加载游戏资源 {0}/{1}",allcount,cur), (float)cur/allcount);
+                LoginUI.Instance.SetProgress (string.Format("加载游戏资源 {0}/{1}",cur,allcount), (float)cur/allcount);
                 // Yields once per item so the progress bar can redraw between bundle loads.
                 yield return null;
                 cur++;

@@ -3,6 +3,7 @@
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class BootTests
@@ -22,7 +23,9 @@ public class BootTests
             string screen = host.Look();
             while (!screen.Contains("btn_login_wx") && watch.Elapsed.TotalSeconds < 60)
             {
-                counted |= screen.Contains("txt_loadmsg \"加载游戏资源 " + bundles + "/");
+                // The count before the total, on the way to it.
+                Match count = Regex.Match(screen, "txt_loadmsg \"加载游戏资源 (\\d+)/" + bundles + "\"");
+                counted |= count.Success && int.Parse(count.Groups[1].Value) < bundles;
                 screen = host.Look();
             }
             Assert.True(counted, "no bundle count on the way");

@@ -107,13 +107,22 @@ public class QuizTests
                 string screen = host.WaitFor("MatchOnUI(Clone)/txt_clain \"1\"", 40);
                 Assert.Contains("MatchOnUI(Clone)/txt_gold \"" + (1000 + row[1]) + "\"", screen);
                 Assert.Contains("MatchOnUI(Clone)/txt_exp \"" + row[2] + "\"", screen);
+                // Right answers in a row, each to a new question: the one the server judges next.
+                for (int i = 2; i <= 10; i++)
+                {
+                    int[] last = row;
+                    row = Answer(host, true);
+                    Assert.NotSame(last, row);
+                    host.WaitFor("MatchOnUI(Clone)/txt_clain \"" + i + "\"", 40);
+                }
 
                 Answer(host, false);
-                host.WaitFor("account_node/txt_stage \"1连对\"", 40);
+                host.WaitFor("account_node/txt_stage \"10连对\"", 40);
+                Assert.DoesNotContain("ArgumentOutOfRangeException", host.Log);
                 host.Do("tap btn_account_continue");
                 screen = host.WaitFor("btn_choose/btn_ok [button]");
                 Assert.Contains("MatchOnUI(Clone)/txt_clain \"0\"", screen);
-                Assert.DoesNotContain("连对", screen);
+                Assert.DoesNotContain("account_node", screen);
             }
         }
         finally

@@ -25,6 +25,9 @@ public class RoleTests
                 Assert.Contains("role_1/role_name image role1_1", own);
                 Assert.Contains("plays voice_role1", own);
                 Assert.DoesNotContain("role_2", own);
+                host.Do("tap role_1");
+                host.WaitFor("txt_skin_name \"书生\"");
+                host.Do("tap btn_close");
 
                 host.Do("tap tg_all");
                 string all = host.Look();
@@ -197,6 +200,9 @@ public class RoleTests
                 config = Config(host);
                 Assert.False((bool)config["music"]);
                 Assert.False((bool)config["effect"]);
+                host.Do("slide volume_music 60");
+                Assert.Contains("UIManager plays bgm1 volume 0" + Environment.NewLine, host.Look());
+                Assert.Equal(60, (int)Config(host)["music_volume"]);
 
                 host.Do("tap btn_close", "tap user_role");
                 string quiet = host.WaitFor("txt_own_num");
@@ -204,7 +210,7 @@ public class RoleTests
                 Assert.DoesNotContain("plays voice_role1", quiet);
 
                 host.Do("tap btn_close", "tap btn_set");
-                string again = host.WaitFor("volume_music slider 40");
+                string again = host.WaitFor("volume_music slider 60");
                 Assert.Contains("tg_miuse off", again);
                 Assert.Contains("tg_effect off", again);
                 Assert.Contains("UIManager plays bgm1 volume 0" + Environment.NewLine, again);
@@ -215,6 +221,7 @@ public class RoleTests
                 Assert.DoesNotContain("SetUI", login);
                 Assert.DoesNotContain("plays bgm1", login);
                 Assert.Contains("recdata:{\"code\":1,\"type\":\"out_game_logic\"", host.Log);
+                Assert.DoesNotContain("'out_game_logic' was not found", host.Log);
 
                 host.Do("tap btn_login_pt", "type txt_password pass1234", "tap btn_login");
                 string lobby = host.WaitFor("txt_nick \"player01\"");

@@ -64,10 +64,26 @@ public class RoomTests
                 screen = a.WaitFor("GamePKUI(Clone)/txt_clain \"2\"");
                 Assert.Contains("GamePKUI(Clone)/txt_gold \"" + (1000 + int.Parse(first[3]) + int.Parse(second[3])) + "\"", screen);
                 Assert.DoesNotContain("account_node", screen);
+                // A lets the third question's time run out, playing on meanwhile.
+                a.Do("wait 15");
 
                 // The wrong one sees the fail panel with the streak, and no coins.
                 screen = b.WaitFor("account_node/txt_stage \"0连对\"");
                 Assert.Contains("GamePKUI(Clone)/txt_gold \"1000\"", screen);
+                // Its countdown ended with the round, taking its image and the buttons along.
+                b.Do("wait 3");
+                screen = b.Look();
+                Assert.DoesNotContain("less_time", screen);
+                Assert.DoesNotContain("btn_choose", screen);
+                Assert.DoesNotContain("NullReferenceException", b.Log);
+
+                // The side A's avatar stands on was A's answer to the third question.
+                Regex judged = new Regex("\"answer\":(\\d),\"right\":\\d,[^}]*\"uid\":" + server.FindAccount("player01") + "}");
+                for (int i = 0; i < 20 && judged.Matches(a.Log).Count < 3; i++)
+                {
+                    a.Look();
+                }
+                Assert.Equal(second[2], judged.Matches(a.Log)[2].Groups[1].Value);
             }
         }
         finally

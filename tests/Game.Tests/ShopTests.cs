@@ -95,6 +95,7 @@ public class ShopTests
                 string address = Regex.Match(screen, "txt_address \"(0x[0-9a-f]+)\"").Groups[1].Value;
                 host.Do("tap btn_copy", "send ChargeUI ProvideContent receipt-1");
                 WaitForLog(host, "recdata:{\"code\":0,\"type\":\"set_ios_order\"");
+                host.WaitFor("txt_msg \"苹果支付凭证验证失败\"");
                 Assert.Contains("currentActivity.CopyTo(" + address + ")", host.Log);
                 Assert.Equal(110, server.GetAccountData(id).account_instance.account_current_diamond);
             }

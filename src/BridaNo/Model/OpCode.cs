@@ -13,8 +13,8 @@ namespace BridaNo.Model
         #region 请求协议
 
         /// <summary>
-        /// Codes run from 1000 upward through 1078 with no gaps or repeats, so the next free code
-        /// is 1079.
+        /// Codes run from 1000 upward through 1080 with no gaps or repeats, so the next free code
+        /// is 1081.
         /// </summary>
         login_game_main = 1000, //登录游戏服务器返回账号ID
         create_account_main = 1001, //创建账号返回账号ID
@@ -119,5 +119,7 @@ namespace BridaNo.Model
         /// </summary>
         heart = 1077,       //心跳协议
         ChatConnectOpen = 1078, //聊天连接打开        
+        out_game_logic = 1079, //退出游戏
+        set_ios_order = 1080, //iOS 支付凭证
     }
 }

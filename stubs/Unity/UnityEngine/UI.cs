@@ -148,10 +148,20 @@ namespace UnityEngine.UI
             }
         }
 
-        /// <summary>A tap: an ungrouped toggle flips, a grouped one switches on.</summary>
+        /// <summary>
+        /// A tap: a toggle flips, but a grouped one that is on stays on and still raises
+        /// onValueChanged(true), as in a group that does not allow switching off.
+        /// </summary>
         internal void Click()
         {
-            isOn = toggleGroup == null ? !on : true;
+            if (toggleGroup != null && on)
+            {
+                changed.Invoke(true);
+            }
+            else
+            {
+                isOn = !on;
+            }
         }
 
         internal override void CopyTo(Component copy, Cloner cloner)
