@@ -79,8 +79,8 @@ public class ActivityUI : BaseUI
                 // cycle.
                 int notime = (GetTimeTicks(DateTime.Now) - GetTimeTicks((DateTime)item.activity_start_date)) % item.activity_refresh_cycle;
                 // This can match on two consecutive ticks (remainders 0 and 1), and each match
-                // sends a get_activity request.
-                if (notime < 2)
+                // sends a get_activity request. Before the start there is no cycle yet.
+                if (notime < 2 && item.activity_start_date <= DateTime.Now)
                 {
                     RequestActivity();
                     return;
@@ -392,9 +392,9 @@ public class ActivityUI : BaseUI
             {
                 if (obj.code == 1)
                 {
-                    // The player's activity state is replaced even when data is null; the list is
-                    // rebuilt only for non-null data.
-                    Player.acitivity = obj.data;
+                    // The player's activity state is replaced only by non-null data, which also
+                    // rebuilds the list.
+                    Player.acitivity = obj.data ?? Player.acitivity;
                     if (obj.data != null)
                     {
                         BindActivity(obj.data);
@@ -444,7 +444,7 @@ public class ActivityUI : BaseUI
 
         if (objclieck.name=="btn_save")
         {
-            StartCoroutine(CutImage("ScreenBridaNo"));
+            StartCoroutine(CutImage("ScreenBridaNo.png"));
         }
     }
     private IEnumerator ScreenshotSave()

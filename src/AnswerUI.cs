@@ -759,10 +759,10 @@ public class AnswerUI : BaseUI
 			if (stage_cur != null)
 			{
 				// The next stage is found through stage_unlock_next_id of the current template,
-				// then matched to the player's own instance of it.
+				// then matched to the player's own instance of it; the last stage has none.
 				template_stage stage_temp = Singleton<DataController>.Instance.list_template.Find(q => q.stage_template_id == stage_cur.stage_unlock_next_id);
 				List<date_stage_instance> list_stage = Player.account_data.stage_instance_list;
-				date_stage_instance stage_t = list_stage.Find(q => q.stage_template_id == stage_temp.stage_template_id);
+				date_stage_instance stage_t = stage_temp == null ? null : list_stage.Find(q => q.stage_template_id == stage_temp.stage_template_id);
 				if (stage_t == null)
 				{
 					ShowToast("关卡数据错误");
@@ -775,9 +775,9 @@ public class AnswerUI : BaseUI
 						ShowToast("关卡模版数据错误");
 					}
 					else {
-						// The limit blocks entry only when today's passes are strictly greater
-						// than the maximum; a null count never blocks.
-						if (stage_next.stage_pass_times_today.HasValue && stage_next.stage_pass_times_today > t_stage.stage_enter_times_max)
+						// The limit blocks entry once today's passes reach the maximum; a null
+						// count never blocks.
+						if (stage_next.stage_pass_times_today.HasValue && stage_next.stage_pass_times_today >= t_stage.stage_enter_times_max)
 						{
 							ShowToast("关卡进入次数已达上限");
 						}
@@ -807,7 +807,7 @@ public class AnswerUI : BaseUI
 		if (objclieck.name == "btn_account_continue")
 		{
 			//战斗次数判断
-			if (battlePara.stage_instance.stage_pass_times_today.HasValue && battlePara.stage_instance.stage_pass_times_today > battlePara.stage_template.stage_enter_times_max)
+			if (battlePara.stage_instance.stage_pass_times_today.HasValue && battlePara.stage_instance.stage_pass_times_today >= battlePara.stage_template.stage_enter_times_max)
 			{
 				ShowToast("关卡进入次数已达上限");
 			}else

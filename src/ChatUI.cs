@@ -160,11 +160,11 @@ public class ChatUI : BaseUI
             MsgModel res = null;
             if (CommTool.ReadObj(message.ToString(), out res))
             {
-                if (res != null)
+                // Only the open friend's messages are shown and read here; another friend's stay
+                // unread, for that friend's chat.
+                if (res != null && res.friend_instance_id == friend_instance_id)
                 {
                     MsgClient mc = new MsgClient();
-                    // Every pushed message is added to this screen whichever friend sent it, but
-                    // msg_read is sent with the open friend's id and the message number.
                     mc.friend_instance_id = res.friend_instance_id;
                     mc.chat_msg = res.chat_msg;
                     mc.is_me = false;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using BridaNo.Model;
 
@@ -317,8 +318,8 @@ public class DataController : Singleton<DataController>
                     _model.role_model_template_id = Convert.ToInt32(cell[0]);
                     _model.role_model_file_path = cell[1];
                     _model.role_model_file_name = cell[2];
-                    _model.role_model_zoom_x = Convert.ToDouble(cell[3]);
-                    _model.role_model_zoom_y = Convert.ToDouble(cell[4]);
+                    _model.role_model_zoom_x = Convert.ToDouble(cell[3], CultureInfo.InvariantCulture);
+                    _model.role_model_zoom_y = Convert.ToDouble(cell[4], CultureInfo.InvariantCulture);
 
                     list_role_model.Add(_model);
                 }
@@ -688,10 +689,9 @@ public class DataController : Singleton<DataController>
                     // and drops the activity.
                     _model.activity_template_describe = cell[4];
                     _model.activity_type = Convert.ToInt32(cell[5]);
-                    // Convert.ToDateTime also uses the current culture, so the order of day and
-                    // month depends on device settings. An unparsable date drops the whole
-                    // activity.
-                    _model.activity_start_date = Convert.ToDateTime(cell[6]);
+                    // The date is read the same on every device, whatever its culture. An
+                    // unparsable date drops the whole activity.
+                    _model.activity_start_date = Convert.ToDateTime(cell[6], CultureInfo.InvariantCulture);
                     _model.activity_continued_time = Convert.ToInt32(cell[7]);
                     _model.activity_refresh_cycle = Convert.ToInt32(cell[8]);
                     _model.task_activity_group_id = Convert.ToInt32(cell[9]);

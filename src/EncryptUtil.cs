@@ -15,7 +15,7 @@ public sealed class EncryptUtil
         MD5 md5 = new MD5CryptoServiceProvider();
 
         // compute hash from the bytes of text 
-        byte[] hash = md5.ComputeHash(Encoding.Default.GetBytes(value));
+        byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(value));
         string enText = BitConverter.ToString(hash);
         enText = enText.Replace("-", string.Empty);
         // Get hash result after compute it 
@@ -31,7 +31,7 @@ public sealed class EncryptUtil
 
         try
         {
-            using (FileStream fStream = new FileStream(filePath, FileMode.Open))
+            using (FileStream fStream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
             {
                 MD5 md5 = new MD5CryptoServiceProvider();
                 byte[] hash = md5.ComputeHash(fStream);

@@ -113,6 +113,17 @@ public class FriendPKUI: BaseUI
             }
         }
 
+        // Rows of members no longer in the list go.
+        Transform rows = item_obj.transform.parent;
+        for (int i = rows.childCount - 1; i >= 0; i--)
+        {
+            GameObject row = rows.GetChild(i).gameObject;
+            if (row != item_obj && !data.Exists(q => "pk_" + q.uid == row.name))
+            {
+                Destroy(row);
+            }
+        }
+
         //都准备了且自己是房主，开启开始按钮
         if (bolIsMe && bolHasReady)
         {

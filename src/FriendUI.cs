@@ -194,7 +194,11 @@ public class FriendUI : BaseUI {
 					{
 						// Matches by account_instance_id: a known friend only gets its state
 						// updated, so a request turning into a friendship moves between tabs
-						// without a duplicate entry.
+						// without a duplicate entry. A change before the first list starts it.
+						if (Player.list_friend == null)
+						{
+							Player.list_friend = new List<FriendModel>();
+						}
 						FriendModel f = Player.list_friend.Find(q => q.account_instance_id == rtns.data.account_instance_id);
 						if (f == null)
 						{
@@ -205,9 +209,11 @@ public class FriendUI : BaseUI {
 							f.friend_state = rtns.data.friend_state;
 						}
 						
-						// Rebuilds the current tab, so a change seen while on search also resets
-						// the panels to the friend view.
-						InitFriendList(cur_sel);
+						// Rebuilds the current friend tab; the search tab keeps its results.
+						if (cur_sel != 3)
+						{
+							InitFriendList(cur_sel);
+						}
 					}
 				}
 				else
@@ -225,13 +231,17 @@ public class FriendUI : BaseUI {
 				{
 					if (rtns.data != null)
 					{
-						FriendModel f = Player.list_friend.Find(q => q.account_instance_id == rtns.data.account_instance_id);
-						// A delete for an id not in the list still redraws without error.
+						FriendModel f = Player.list_friend == null ? null : Player.list_friend.Find(q => q.account_instance_id == rtns.data.account_instance_id);
+						// A delete for an id not in the list, or before the list came, still
+						// redraws without error.
 						if(f!=null)
                         {
 							Player.list_friend.Remove(f);
                         }
-						InitFriendList(cur_sel);
+						if (cur_sel != 3)
+						{
+							InitFriendList(cur_sel);
+						}
 					}
 				}
 				else
@@ -416,9 +426,9 @@ public class FriendUI : BaseUI {
 				// stay "fr_" plus the numeric instance id.
 				cur_instance_id = Convert.ToInt32(obj.name.Replace("fr_",string.Empty));
 				int index = obj.transform.GetSiblingIndex();
-                // Placing the toolbar at index + 1 makes it appear directly below the selected row
-                // in the layout.
-                fr_tool.transform.SetSiblingIndex(index +1);
+                // Placing the toolbar just after the row makes it appear directly below the
+                // selected row in the layout; from above the row, taking it out moves the row up one.
+                fr_tool.transform.SetSiblingIndex(fr_tool.transform.GetSiblingIndex() < index ? index : index + 1);
 				// The requests tab shows agree/refuse tools; the friends tab shows profile, delete
 				// and chat tools.
 				GameTool.FindTheChild(fr_tool, "tool_appy").gameObject.SetActive(cur_sel==1?true:false);

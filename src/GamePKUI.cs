@@ -93,6 +93,7 @@ public class GamePKUI : RoomUI
 	private List<Vector3> list_pos;
 
 	private int question_template_id;
+	private bool wait_question;
 
 
 
@@ -199,18 +200,17 @@ public class GamePKUI : RoomUI
 		yield return new WaitForSecondsRealtime(0.8f);
 		this.PlayAudio(Enum.GetName(typeof(UICore.EMusic), UICore.EMusic.go));
 		yield return new WaitForSecondsRealtime(1f);
-		this.readygo.SetActive(true);
+		this.readygo.SetActive(false);
 		// Takes the time already used since the question arrived (ticks is stamped in Execute on
 		// show_question) off the answer countdown, so the ready/go animation eats into the first
-		// question's time. This subtraction builds up on second_time over repeated rounds because
-		// InitUI never resets it.
-		this.second_time -= GameTool.GetCurentTicks() - UICore.UIManager.ticks;
+		// question's time only: second_time is given back once that countdown has started.
+		int used = GameTool.GetCurentTicks() - UICore.UIManager.ticks;
+		this.second_time -= used;
 
 		// The question may have come in during the intro animation. It is only shown here, after
 		// ready/go, so the countdown does not start under the animation.
-		if (this.next_question != null) {
-			this.showquestion (this.next_question);
-		}
+		this.ShowNextQuestion();
+		this.second_time += used;
 	}
 
 	public override void IniUIData()
@@ -368,10 +368,14 @@ public class GamePKUI : RoomUI
 		if (eventCode == OpCode.show_question) {
 			CommObj<template_question> result = null;
 			// The question is only stored, not shown. It is displayed either by ReadyGo or after
-			// the hazard finishes in Update, so a new question never interrupts the running sweep.
+			// the hazard finishes in Update, so a new question never interrupts the running sweep;
+			// one that comes after those has been waited for and is shown at once.
 			if (CommTool.ReadObj<CommObj<template_question>> (message.ToString (), out result) && result.code == 1) {
 				UICore.UIManager.ticks = GameTool.GetCurentTicks ();
 				this.next_question = result.data;
+				if (this.wait_question) {
+					this.ShowNextQuestion();
+				}
 			}
 		}
 		if (eventCode == OpCode.show_answer) {
@@ -388,6 +392,18 @@ public class GamePKUI : RoomUI
 				UICore.UIManager.GetInstance ().ShowUI (UICore.EUiId.HallUI, null);
 				UICore.UIManager.GetInstance ().PlayBackMic ("bgm1");
 			}
+		}
+	}
+
+	/// <summary>
+	/// Shows the question that came last, unless it is the one already shown; then the next one is
+	/// waited for.
+	/// </summary>
+	private void ShowNextQuestion()
+	{
+		this.wait_question = this.next_question == null || this.next_question.question_template_id == this.question_template_id;
+		if (!this.wait_question) {
+			this.showquestion (this.next_question);
 		}
 	}
 
@@ -702,8 +718,8 @@ public class GamePKUI : RoomUI
 				} else {
 					this.txt_right_num.text = "0";
 				}
-				if (this.next_question != null && !this.is_fail) {
-					this.showquestion (this.next_question);
+				if (!this.is_fail) {
+					this.ShowNextQuestion();
 				}
 			}
 		}
@@ -911,16 +927,16 @@ public class GamePKUI : RoomUI
 		}).OrderBy((Role q) => {
 			return q.pos_index;
 		}).ToList();
-		// Packs the side again by putting each role first in child order. A role is only moved
-		// forward to slot `index` when its pos_index is at least 2 past its 1-based rank.
+		// Packs the side again by putting each role first in child order. A role past the slot of
+		// its 0-based rank moves forward to that slot, so no two roles share one.
 		int index = 0;
 		foreach (Role item in all) {
 			item.obj.transform.SetAsFirstSibling ();
-			index++;
-			if (item.pos_index - index >= 2) {
+			if (item.pos_index > index) {
 				item.pos_index = index;
 				item.obj.transform.DOLocalMove (this.list_pos [index], 0.3f); 
 			}
+			index++;
 		}
 	}
 

@@ -100,6 +100,8 @@ public class HallUI: BaseUI
     }
     void SetNotice (string strnotice) {
         RectTransform txt_tr = GameTool.FindTheChild(gameObject, "txt_notice").GetComponent<RectTransform>();
+        // The scrolling of an earlier notice stops before the new one is set.
+        txt_notice.transform.DOKill();
         txt_notice.text = strnotice;
         // Width the text needs on one line, used to decide whether it must scroll.
         float textlength = txt_notice.preferredWidth;

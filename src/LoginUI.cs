@@ -199,12 +199,14 @@ public class LoginUI : UICore.BaseUI
             {
                 if (data.code > 0)
                 {
-                    UIManager.GetInstance().Player_Config.username = txt_login_account.text;
-                    if (tg_savepsw.isOn)
+                    // Only an account login keeps its account, and its password only while the
+                    // save toggle is on; a WeChat login leaves the saved ones.
+                    if (!string.IsNullOrEmpty(txt_login_account.text))
                     {
-                        UIManager.GetInstance().Player_Config.password = txt_login_psw.text;
+                        UIManager.GetInstance().Player_Config.username = txt_login_account.text;
+                        UIManager.GetInstance().Player_Config.password = tg_savepsw.isOn ? txt_login_psw.text : string.Empty;
+                        UIManager.GetInstance().SaveConfig();
                     }
-                    UIManager.GetInstance().SaveConfig();
                     //开始游戏
                     GameDefine.http_logic = data.data;
                     PostMessage(GameDefine.http_logic, "{type:\"login_game_logic\",account_instance_id:\"" + data.code + "\"}");

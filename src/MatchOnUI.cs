@@ -147,7 +147,7 @@ public class MatchOnUI : BaseUI
         PlaySoundByKey(Enum.GetName(typeof(EMusic), EMusic.go));
         yield return new WaitForSecondsRealtime(1.0f);
 
-        readygo.SetActive(true);
+        readygo.SetActive(false);
         RequestSubject();
     }
 
@@ -886,8 +886,7 @@ public class MatchOnUI : BaseUI
             
             Vector3 movePos = startPos;
             // After the batch, every role on the side is laid out again from list_pos, with the
-            // last child taking slot 0. list_pos has 40 entries, so more than 40 children would
-            // index past the end.
+            // last child taking slot 0. list_pos has a slot for each role of a full crowd.
             for (int i = role_move.fail_obj.transform.childCount-1; i >= 0; i--)
             {
                 movePos.x += Random.Range(-(offset), (offset));
@@ -993,9 +992,9 @@ public class MatchOnUI : BaseUI
         //添加保存目的地坐标
         
         Vector3 target_pos = startPos;
-        // Forty precomputed grid slots with random jitter, reused as layout targets by
-        // MovePlayers.
-        for (int i = 0; i < 40; i++)
+        // A precomputed grid slot with random jitter for each role of a full crowd (one side can
+        // hold them all), reused as layout targets by MovePlayers.
+        for (int i = 0; i < total_num; i++)
         {
             target_pos.x += Random.Range(-(offset), (offset));
             target_pos.y += Random.Range(-(offset), (offset));

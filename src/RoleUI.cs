@@ -253,6 +253,8 @@ public class RoleUI : BaseUI
                             Image img = GameTool.FindTheChild(dragondata, "img_head").GetComponent<Image>();
                             string name_head = isown == 0 ? title.icon_file_name + "_0" : title.icon_file_name;
                             img.sprite= UIManager.GetInstance().GetIcon(name_head);
+                            string name_name = isown == 0 ? title.icon_file_name + "_2" : title.icon_file_name + "_1";
+                            GameTool.FindTheChild(dragondata, "role_name").GetComponent<Image>().sprite = UIManager.GetInstance().GetIcon(name_name);
                         }
                     }
                    

@@ -142,8 +142,12 @@ public class RoomUI : BaseUI, WebSocketUnityDelegate
         }
         Debug.Log("room rec:"+message);
         JToken json = JsonConvert.DeserializeObject(message) as JToken;
-        // The "type" field must match an OpCode name exactly, or Enum.Parse throws.
-        OpCode eventcode = (OpCode)Enum.Parse(typeof(OpCode), json.Value<string>("type"));
+        // The "type" field must match an OpCode name; a message of another type is dropped.
+        OpCode eventcode;
+        if (!Enum.TryParse(json.Value<string>("type"), out eventcode))
+        {
+            return;
+        }
 
         // Queued rather than handled here, so screens process it from the UI manager's queue.
         UIManager.GetInstance().SocketMsgQueue.Enqueue(new SocketMsg(eventcode, message));

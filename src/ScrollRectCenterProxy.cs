@@ -101,11 +101,11 @@ public class ScrollRectCenterProxy : MonoBehaviour, IEndDragHandler, IDragHandle
         }
     }
     /// <summary>
-    /// Distance is measured on world y even for horizontal lists.
+    /// Distance is measured on the scroll axis: world x for horizontal lists, else world y.
     /// </summary>
     void UpdateItem(Transform item)
     {
-        float dis = Mathf.Abs(item.position.y - centerTransform.position.y);
+        float dis = scrollRect.horizontal ? Mathf.Abs(item.position.x - centerTransform.position.x) : Mathf.Abs(item.position.y - centerTransform.position.y);
         // Clamped so scale and alpha stay between 0 and 1; at the range edge the item reaches
         // exactly 0.
         float disToScale = Mathf.Clamp(dis, 0, RatioScaleRange);

@@ -685,6 +685,8 @@ public class SkinUI : BaseUI
             }
             template_role r_role = rr[getIndex];
             role_temple_id = r_role.role_template_id;
+            // A skin chosen for the role before is not this role's.
+            skin_template_id = 0;
             // The model is updated before ShowSkin so the name text and the skin list refer to the
             // same role.
             UIManager.GetInstance().SetCurrentRoleModel(r_role.role_template_id, auto_model, EAnimation.stand, txt_skin_name);

@@ -81,9 +81,9 @@ public class StageUI : BaseUI
     public void ShowAllStage()
     {
         allcount = Singleton<DataController>.Instance.list_template.Count;
-        // One page is always added on top of the whole pages. For example, 31 stages give 1 +
-        // 31/15 = 3 pages, and 30 stages also give 3 pages.
-        int maxpagecount = 1 + allcount / pagesize;
+        // A part page counts as a whole one. For example, 31 stages give 3 pages, and 30 stages
+        // give 2.
+        int maxpagecount = (allcount + pagesize - 1) / pagesize;
         GameObject itemobj = GameTool.FindTheChild(gameObject, "item_page").gameObject;
         //生成关卡节点
         int maxstage = Convert.ToInt32(list_stage_pass.Max(q => q.stage_template_id));
@@ -266,7 +266,9 @@ public class StageUI : BaseUI
                             GameTool.FindTheChild(passnode, "tg_xno2").GetComponent<Toggle>().isOn = newdate.stage_star_number > 1;
                             GameTool.FindTheChild(passnode, "tg_xno3").GetComponent<Toggle>().isOn = newdate.stage_star_number > 2;
                             // Assigning onClick, rather than adding to it, leaves a single
-                            // listener-driven handler no matter how many updates arrive.
+                            // listener-driven handler no matter how many updates arrive; the
+                            // button's listener of a stage passed when the map was built goes.
+                            passnode.GetComponent<Button>().onClick.RemoveAllListeners();
                             UguiEventListener.Get(passnode).onClick = StageClieck;
                             if (newdate.stage_template_id == maxstage)
                             {
@@ -329,8 +331,8 @@ public class StageUI : BaseUI
                 ShowToast("关卡模版数据错误");
                 return;
             }
-            // Entry is refused only when today's passes are greater than the maximum.
-            if (stage_cur.stage_pass_times_today > temp_stage.stage_enter_times_max)
+            // Entry is refused once today's passes reach the maximum.
+            if (stage_cur.stage_pass_times_today >= temp_stage.stage_enter_times_max)
             {
                 ShowToast("关卡进入次数已达上限");
                 return;

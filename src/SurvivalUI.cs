@@ -145,7 +145,7 @@ public class SurvivalUI : BaseUI
         yield return new WaitForSecondsRealtime(0.8f);
         PlayAudio(EMusic.go.ToString());
         yield return new WaitForSecondsRealtime(1f);
-        readygo.SetActive(true);
+        readygo.SetActive(false);
         RequestSubject();
     }
 

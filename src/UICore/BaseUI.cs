@@ -266,6 +266,8 @@ namespace UICore
                     // Clears the track first so a new click restarts the effect, then plays it
                     // once on track 0 after a 0.1 s delay.
                     click_obj.GetComponent<SkeletonGraphic>().AnimationState.AddAnimation(0, "animation", false, 0.1f);
+                    // One completion handler, however many clicks.
+                    click_obj.GetComponent<SkeletonGraphic>().AnimationState.Complete -= Click_Handler;
                     click_obj.GetComponent<SkeletonGraphic>().AnimationState.Complete += Click_Handler;
                 }
             }

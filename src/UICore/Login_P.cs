@@ -6,7 +6,7 @@ namespace UICore
 {
     public enum UIEvent
     {
-        Register,
+        Register = 1,
         Login = 0
     }
 

@@ -401,18 +401,17 @@ namespace UICore
             loadoknum++;
         }
 
-        public void LoadIconFromBundle(string bundlename, string sourcename, Sprite sprite)
+        public void LoadIconFromBundle(string bundlename, string sourcename, Image image)
         {
-            StartCoroutine(LoadLocalSprite(bundlename, sourcename, sprite));
+            StartCoroutine(LoadLocalSprite(bundlename, sourcename, image));
         }
 
-        private System.Collections.IEnumerator LoadLocalSprite(string bundlename,string sourcename, Sprite sprite)
+        private System.Collections.IEnumerator LoadLocalSprite(string bundlename,string sourcename, Image image)
         {
             AssetBundle bundle = AssetBundle.LoadFromFile(GameTool.GetAssPath() + bundlename);
             yield return bundle;
-            // The loaded sprite is assigned to the parameter copy only, so the caller's reference
-            // does not change.
-            sprite = bundle.LoadAsset <Sprite>(sourcename);
+            // The loaded sprite goes to the caller's image, as LoadAsyncImage does.
+            image.sprite = bundle.LoadAsset <Sprite>(sourcename);
             // Unload(false) releases the bundle while keeping assets that have already been
             // loaded.
             bundle.Unload(false);
@@ -423,9 +422,7 @@ namespace UICore
             // First, check if user has location service enabled
             if (!Input.location.isEnabledByUser) {
                 Debug.Log("isEnabledByUser value is:" + Input.location.isEnabledByUser.ToString() + " Please turn on the GPS");
-                // yield return false does not end the coroutine, so execution carries on and still
-                // starts the service.
-                yield return false;
+                yield break;
             }
 
             // Requests roughly 10 m accuracy and a 10 m update distance.
@@ -444,14 +441,14 @@ namespace UICore
             if (maxWait < 1) 
             {
                 Debug.Log("mygps=>Init GPS service time out");
-                yield return false;
+                yield break;
             }
 
             // Connection has failed
             if (Input.location.status == LocationServiceStatus.Failed) 
             {
                 Debug.Log("mygps=>Unable to determine device location");
-                yield return false;
+                yield break;
             } 
             else 
             {
@@ -475,10 +472,9 @@ namespace UICore
                 backname = name;
             }
 
-            // This strips the extension from name, but the lookup below uses backname, which was
-            // copied before the strip. A null name throws here.
-            if (name.Split (new char[]{ '.' }).Length > 1) {
-                name = name.Split(new char[]{ '.' })[0];
+            // The extension is stripped from the name looked up, so "bgm2.mp3" plays "bgm2".
+            if (backname.Split (new char[]{ '.' }).Length > 1) {
+                backname = backname.Split(new char[]{ '.' })[0];
             }
 
             // Nothing restarts while the requested clip is already playing, so the music continues
@@ -841,8 +837,11 @@ namespace UICore
                     Debug.Log ("Load UI Null");
                 }
             }
-            // Runs even when baseUI is null after a failed load, and then dereferences it.
-            UpdateStack(baseUI);
+            // A failed load leaves the stack as it is.
+            if (baseUI != null)
+            {
+                UpdateStack(baseUI);
+            }
             return baseUI;
         }
 

@@ -4,6 +4,7 @@
 // the calls a test uses to set up or settle state.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -178,7 +179,7 @@ namespace GameServerStandIn
             growTable = Table(csv, "template_grow_task", c => new template_grow_task { task_grow_template_id = I(c[0]), task_grow_type = I(c[6]), task_grow_param_one = I(c[7]), item_drop_group_id = I(c[9]) });
             dailyTable = Table(csv, "template_daily_task", c => new template_daily_task { task_daily_template_id = I(c[0]), task_daily_type = I(c[4]), task_daily_param_one = I(c[5]), item_drop_group_id = I(c[7]) });
             rechargeTable = Table(csv, "template_recharge", c => new template_recharge { recharge_template_id = I(c[0]), recharge_consume_coin_type = I(c[2]), recharge_consume_coin_number = I(c[3]), recharge_get_coin_type = I(c[4]), recharge_get_coin_number = I(c[5]), recharge_platform = I(c[6]) });
-            activityTable = Table(csv, "template_activity", c => new template_activity { activity_template_id = I(c[0]), activity_start_date = Convert.ToDateTime(c[6]), activity_continued_time = I(c[7]), activity_refresh_cycle = I(c[8]), task_activity_group_id = I(c[9].Trim()) });
+            activityTable = Table(csv, "template_activity", c => new template_activity { activity_template_id = I(c[0]), activity_start_date = Convert.ToDateTime(c[6], CultureInfo.InvariantCulture), activity_continued_time = I(c[7]), activity_refresh_cycle = I(c[8]), task_activity_group_id = I(c[9].Trim()) });
             activityTaskTable = Table(csv, "template_activity_task", c => new template_activity_task { task_activity_template_id = I(c[0]), task_activity_group_id = I(c[1].Trim()), task_activity_type = I(c[6]), task_activity_param_one = I(c[7]), item_drop_group_id = I(c[9]) });
             string bank = Path.Combine(Path.GetDirectoryName(typeof(GameServer).Assembly.Location), "questions.csv");
             questions = Table(bank, null, c => new template_question { question_template_id = I(c[0]), question_text = c[1].Trim(), question_answer = I(c[2]), question_coin_bouns = I(c[3]), question_exp_bouns = I(c[4]) });
@@ -618,6 +619,24 @@ namespace GameServerStandIn
             lock (gate)
             {
                 OpenStage(accounts[accountId], stageTemplateId);
+            }
+        }
+
+        /// <summary>Sets how many tries of a stage the account has used today.</summary>
+        public void SetStageTries(int accountId, int stageTemplateId, int times)
+        {
+            lock (gate)
+            {
+                accounts[accountId].Stages.Find(s => s.stage_template_id == stageTemplateId).stage_pass_times_today = times;
+            }
+        }
+
+        /// <summary>Sets the boss hp of the account's stage fight under way.</summary>
+        public void SetBossHp(int accountId, int hp)
+        {
+            lock (gate)
+            {
+                accounts[accountId].Battle.BossHp = hp;
             }
         }
 

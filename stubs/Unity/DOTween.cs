@@ -98,6 +98,12 @@ namespace DG.Tweening
         {
             return Tweens.Pause(target);
         }
+
+        /// <summary>Kills every tween of this target.</summary>
+        public static int DOKill(this Component target, bool complete = false)
+        {
+            return Tweens.Kill(target);
+        }
     }
 
     public static class TweenSettingsExtensions
@@ -162,6 +168,11 @@ namespace UnityStandIn
                 }
             }
             return n;
+        }
+
+        internal static int Kill(object target)
+        {
+            return running.RemoveAll(t => ReferenceEquals(t.target, target));
         }
 
         /// <summary>Advances every tween; one whose target is gone is dropped.</summary>

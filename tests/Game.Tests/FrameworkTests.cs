@@ -1,5 +1,6 @@
-// The framework's public calls that no screen makes yet: the room file, screen sharing, the return
-// stack, the screen roots, the event bus, the MD5 helpers and the message type.
+// The framework's public calls that no screen makes yet: the room file, screen sharing, music by a
+// file name, the return stack, the screen roots, the icon loader, the event bus, the MD5 helpers
+// and the message type, and the room socket's message types.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -88,6 +89,22 @@ public class FrameworkTests
         m.ClearStackReturnInfor();
         m.ClickReturn(null);
         Assert.True(Shown(EUiId.ShopUI));
+
+        // A screen whose prefab is missing is not shown and leaves the shown ones as they are.
+        m.ShowUI(EUiId.MailUI);
+        Assert.False(m.IsExistsUI(EUiId.MailUI));
+        Assert.True(Shown(EUiId.ShopUI));
+    }
+
+    [Fact]
+    public void LoadIconFromBundle_puts_the_bundles_sprite_on_the_image()
+    {
+        UIManager m = Game();
+        File.WriteAllText(Path.Combine(Engine.PersistentDataPath, "icon_gold.assetbundle"), "");
+        UnityEngine.UI.Image image = new GameObject("img").AddComponent<UnityEngine.UI.Image>();
+        m.LoadIconFromBundle("icon_gold.assetbundle", "icon_gold", image);
+        Engine.Frame();
+        Assert.Equal("icon_gold", image.sprite.name);
     }
 
     [Fact]
@@ -109,7 +126,7 @@ public class FrameworkTests
     }
 
     [Fact]
-    public void ShareImage_shares_a_new_screenshot_to_WeChat_or_Moments_and_reports_the_share()
+    public void ShareImage_shares_a_new_screenshot_to_WeChat_or_Moments_and_reports_the_share_and_PlayBackMic_plays_a_clip_by_its_file_name()
     {
         GameServer server = Host.StartServer();
         try
@@ -126,6 +143,13 @@ public class FrameworkTests
                 host.Look();
                 Assert.Matches("ShareSDK share to WeChat: .*Shot4Share.png", host.Log);
                 Assert.Contains("share_type:\"1\"", host.Log);
+
+                // Music by a file name, or by none (the lobby's).
+                host.Do("send UIManager PlayBackMic bgm2.mp3");
+                Assert.Contains("plays bgm2", host.Look());
+                host.Do("send UIManager PlayBackMic");
+                Assert.Contains("plays bgm1", host.Look());
+                Assert.DoesNotContain("NullReferenceException", host.Log);
             }
         }
         finally
@@ -171,5 +195,16 @@ public class FrameworkTests
     public void GetCommand_reads_the_type_of_a_message()
     {
         Assert.Equal("mail_get", CommTool.GetCommand("{type:\"mail_get\",account_instance_id:10000001}"));
+    }
+
+    [Fact]
+    public void The_room_socket_queues_a_message_of_a_known_type_and_drops_another()
+    {
+        UIManager m = Game();
+        m.SocketMsgQueue.Clear();
+        RoomManager.GetInstance().OnWebSocketUnityReceiveMessage("{type:\"room_news\",code:1}");
+        Assert.Empty(m.SocketMsgQueue);
+        RoomManager.GetInstance().OnWebSocketUnityReceiveMessage("{type:\"heart\",code:1}");
+        Assert.Equal(BridaNo.Model.OpCode.heart, m.SocketMsgQueue.Dequeue().OpCode);
     }
 }

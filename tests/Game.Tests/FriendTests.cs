@@ -1,8 +1,12 @@
 // Friends and chat through the host, two players on one server: a request found by id, refused
-// then agreed; a search without a match; chat live and while away; a friend deleted; and the chat
-// socket opened again and logged in again when the chat server comes back.
+// then agreed; a search without a match; chat live and while away, apart from another friend's; the
+// tools of a row and a friend deleted; and the chat socket opened again and logged in again when
+// the chat server comes back.
 using System;
 using System.Diagnostics;
+using System.Net.WebSockets;
+using System.Text;
+using System.Threading;
 using GameServerStandIn;
 using Xunit;
 
@@ -67,6 +71,14 @@ public class FriendTests
             a.WaitFor("right/txt_msg \"hello\"");
             b.WaitFor("left/txt_msg \"hello\"");
 
+            // Another friend's message stays out of this chat.
+            int idC = server.CreateAccount("player03", "pass1234");
+            server.MakeFriends(idA, idC);
+            Say(server, idC, idA, "from player03");
+            WaitUntil(a, () => a.Log.Contains("from player03"));
+            a.Do("wait 1");
+            Assert.DoesNotContain("\"from player03\"", a.Look());
+
             b.Do("tap btn_close", "tap btn_close");
             Assert.DoesNotContain("ChatUI", b.Look());
             a.Do("type input_msg see you", "tap btn_send");
@@ -79,16 +91,19 @@ public class FriendTests
     }
 
     [Fact]
-    public void A_deleted_friend_leaves_both_lists()
+    public void The_tools_come_under_the_row_chosen_and_a_deleted_friend_leaves_both_lists()
     {
         Pair((server, a, b, idA, idB) =>
         {
             server.MakeFriends(idA, idB);
+            server.MakeFriends(idA, server.CreateAccount("player03", "pass1234"));
             b.Do("tap btn_friend");
             b.WaitFor("fr_" + idA + "/txt_nick");
             a.Do("tap btn_friend");
-            a.WaitFor("fr_" + idB + "/txt_nick");
-            a.Do("tap fr_" + idB, "tap btn_del");
+            a.WaitFor("\"player03\"");
+            a.Do("tap fr_" + idB);
+            Assert.Matches("fr_" + idB + "/txt_nick \"player02\"\r?\n[^\n]*/fr_tool/", a.Look());
+            a.Do("tap btn_del");
             Assert.DoesNotContain("fr_" + idB, a.Look());
             WaitUntil(b, () => !b.Look().Contains("fr_" + idA));
         });
@@ -140,6 +155,19 @@ public class FriendTests
         h.WaitFor("fr_" + friend + "/txt_nick");
         h.Do("tap fr_" + friend, "tap btn_chat");
         h.WaitFor("btn_send");
+    }
+
+    /// <summary>A chat message from one player to another over the chat socket, as the sender's game sends it.</summary>
+    private static void Say(GameServer server, int from, int to, string text)
+    {
+        using (ClientWebSocket ws = new ClientWebSocket())
+        {
+            ws.ConnectAsync(new Uri(server.ChatUrl), CancellationToken.None).Wait();
+            string message = "{type:\"friend_chat\",account_instance_id:" + from + ",friend_instance_id:" + to + ",chat_msg:\"" + text + "\"}";
+            ws.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes(message)), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+            // The reply comes once the server has pushed the message.
+            Assert.True(ws.ReceiveAsync(new ArraySegment<byte>(new byte[4096]), CancellationToken.None).Wait(10000));
+        }
     }
 
     private static void WaitUntil(Host h, Func<bool> done, int seconds = 30)

@@ -6,7 +6,7 @@ using Xunit;
 public class LobbyTests
 {
     [Fact]
-    public void Register_then_log_in_fills_the_lobby_and_the_next_start_remembers_the_login()
+    public void Register_then_log_in_fills_the_lobby_and_the_next_start_remembers_the_login_until_one_without_saving()
     {
         GameServer server = Host.StartServer();
         string data = Host.NewDataDir();
@@ -32,6 +32,16 @@ public class LobbyTests
                 string panel = host.Look();
                 Assert.Contains("txt_account input \"player01\"", panel);
                 Assert.Contains("txt_password input \"pass1234\"", panel);
+
+                // A login with the save toggle off forgets the saved password.
+                host.Do("tap btn_login");
+                host.WaitFor("txt_nick \"player01\"");
+                host.Do("tap btn_set", "tap btn_exit");
+                host.WaitFor("btn_login_pt");
+                host.Do("tap btn_login_pt");
+                panel = host.Look();
+                Assert.Contains("txt_account input \"player01\"", panel);
+                Assert.Contains("txt_password input \"\"", panel);
             }
         }
         finally

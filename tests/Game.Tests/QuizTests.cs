@@ -26,7 +26,7 @@ public class QuizTests
     }
 
     [Fact]
-    public void Stage_map_battle_win_next_stage_lose_retry_and_leave_with_the_music_of_each()
+    public void Stage_map_battle_win_next_stage_lose_retry_and_leave_with_the_music_of_each_within_the_daily_tries_up_to_the_last_stage()
     {
         GameServer server = Host.StartServer();
         try
@@ -85,6 +85,26 @@ public class QuizTests
                 screen = host.Look();
                 Assert.DoesNotContain("StageUI", screen);
                 Assert.Contains("plays bgm1", screen);
+
+                // Today's tries of the first stage are used up: the game itself refuses the entry.
+                int id = server.FindAccount("stage01");
+                server.SetStageTries(id, 1, 5);
+                server.OpenStage(id, 3);
+                host.Do("tap btn_start");
+                host.WaitFor("item_stage_2/pass/pass_no");
+                host.Do("tap item_stage_0/pass");
+                Assert.Contains("txt_less \"0\"", host.Look());
+                host.Do("tap btn_start");
+                host.WaitFor("txt_msg \"关卡进入次数已达上限\"");
+
+                // The last stage, won, has no next stage to go on to.
+                host.Do("tap toast_bg", "tap item_stage_2/pass", "tap btn_start");
+                host.WaitFor("btn_choose/btn_ok [button]");
+                server.SetBossHp(id, 2);
+                Answer(host, true);
+                host.WaitFor("btn_account_next [button]", 40);
+                host.Do("tap btn_account_next");
+                host.WaitFor("txt_msg \"关卡数据错误\"");
             }
         }
         finally
@@ -103,6 +123,8 @@ public class QuizTests
             {
                 host.LogIn(server, "match01");
                 host.Do("tap btn_start");
+                // The ready-go intro is gone once the first question is up.
+                Assert.DoesNotContain("readygo", host.WaitFor("btn_choose/btn_ok [button]"));
                 int[] row = Answer(host, true);
                 string screen = host.WaitFor("MatchOnUI(Clone)/txt_clain \"1\"", 40);
                 Assert.Contains("MatchOnUI(Clone)/txt_gold \"" + (1000 + row[1]) + "\"", screen);

@@ -147,7 +147,7 @@ public class RoleTests
     }
 
     [Fact]
-    public void Save_wears_the_chosen_skin_and_makes_its_role_the_active_one()
+    public void Save_wears_the_chosen_skin_and_makes_its_role_the_active_one_and_switching_the_role_drops_the_choice()
     {
         GameServer server = Host.StartServer();
         try
@@ -158,6 +158,18 @@ public class RoleTests
             using (Host host = new Host(server))
             {
                 host.LogIn(server, "player01");
+                // A skin chosen for one role is not saved with the next.
+                host.Do("tap user_role");
+                host.WaitFor("txt_own_num \"2/2\"");
+                host.Do("tap role_2", "tap skin_102", "tap btn_left", "tap btn_save");
+                string screen = host.Look();
+                for (int i = 0; i < 15 && screen.Contains("SkinUI"); i++)
+                {
+                    screen = host.Look();
+                }
+                Assert.Contains("HallUI(Clone)/txt_role_name \"书生\"", screen);
+                Assert.Equal(2, server.GetAccountData(id).skin_instance_list.Find(s => s.skin_template_id == 102).skin_state);
+
                 host.Do("tap user_role");
                 host.WaitFor("txt_own_num \"2/2\"");
                 host.Do("tap role_2", "tap skin_102", "tap btn_save");

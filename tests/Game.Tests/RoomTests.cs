@@ -122,7 +122,7 @@ public class RoomTests
     }
 
     [Fact]
-    public void A_link_before_login_is_kept_and_the_lobby_joins_that_room_once_the_player_is_in()
+    public void A_link_before_login_is_kept_and_the_lobby_joins_that_room_once_the_player_is_in_and_its_row_goes_when_it_leaves()
     {
         GameServer server = Host.StartServer();
         try
@@ -142,6 +142,17 @@ public class RoomTests
                 string screen = b.WaitFor(rowB + "/txt_nick \"player02\"");
                 Assert.Contains(rowA + "/txt_nick \"player01\"", screen);
                 a.WaitFor(rowB + "/txt_nick \"player02\"");
+
+                // B leaves for a room of its own.
+                b.Do("tap btn_close");
+                MakeRoom(b);
+                screen = a.Look();
+                for (int i = 0; i < 15 && screen.Contains(rowB); i++)
+                {
+                    screen = a.Look();
+                }
+                Assert.DoesNotContain(rowB, screen);
+                Assert.Contains(rowA + "/txt_nick \"player01\"", screen);
             }
         }
         finally

@@ -1,6 +1,7 @@
 // Rules that the game's jobs rest on, called in-process: input checks, the wire helpers, and the
 // config tables' parsing.
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using BridaNo.Model;
 using UnityStandIn;
@@ -61,6 +62,9 @@ public class RuleTests
         Assert.False(CommTool.ReadObj("{not json", out obj));
         Assert.True(CommTool.ReadObj("{\"code\":1,\"type\":\"enter_single_stage\",\"data\":7}", out obj));
         Assert.Equal(7, obj.data);
+        CommObj<data_account_instance> account;
+        Assert.True(CommTool.ReadObj("{code:1,type:\"login_game_logic\",data:{account_instance_id:10000001,account_mobile_number:\"013812345678\"}}", out account));
+        Assert.Equal("013812345678", account.data.account_mobile_number);
     }
 
     [Fact]
@@ -77,5 +81,33 @@ public class RuleTests
 
         Assert.Equal(new[] { 3, 2 }, tables.list_map.ConvertAll(m => m.map_template_id));
         Assert.Equal(20, tables.list_map[1].map_group_id);
+    }
+
+    [Fact]
+    public void A_table_reads_its_decimals_and_dates_the_same_in_any_culture()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Path.GetRandomFileName());
+        Directory.CreateDirectory(Path.Combine(data, "download/first/csv"));
+        File.WriteAllText(Path.Combine(data, "download/first/csv/template_role_model.assetbundle"), "1,model_role1,model_role1,0.5,1.25\n");
+        File.WriteAllText(Path.Combine(data, "download/first/csv/template_activity.assetbundle"), "701,3001,a,3002,b,1,2026-03-04 05:06:07,100,0,701,1\n");
+        Engine.PersistentDataPath = data;
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            DataController tables = new DataController();
+            tables.LoadAllCfg();
+            Assert.Equal(0.5, tables.list_role_model[0].role_model_zoom_x);
+            Assert.Equal(1.25, tables.list_role_model[0].role_model_zoom_y);
+
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            tables = new DataController();
+            tables.LoadAllCfg();
+            Assert.Equal(new System.DateTime(2026, 3, 4, 5, 6, 7), tables.list_activity[0].activity_start_date);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }

@@ -42,10 +42,9 @@ namespace BridaNo.Model
         private int? _account_total_recharge;
         private DateTime? _account_last_login_date;
         /// <summary>
-        /// Held as a nullable int, so numbers beyond the int range or with leading zeros cannot be
-        /// stored here.
+        /// Held as text, so an eleven-digit number or one with leading zeros is kept as given.
         /// </summary>
-        private int? _account_mobile_number;
+        private string _account_mobile_number;
         private string _account_user_name;
         private string _account_user_id;
         private int? _account_sex;
@@ -143,7 +142,7 @@ namespace BridaNo.Model
             set { _account_last_login_date = value; }
             get { return _account_last_login_date; }
         }
-        public int? account_mobile_number
+        public string account_mobile_number
         {
             set { _account_mobile_number = value; }
             get { return _account_mobile_number; }

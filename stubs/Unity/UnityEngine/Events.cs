@@ -43,6 +43,12 @@ namespace UnityEngine.Events
             calls.Add(call);
         }
 
+        /// <summary>Removes the listeners added at run time; those that a prefab declares stay.</summary>
+        public void RemoveAllListeners()
+        {
+            calls.Clear();
+        }
+
         public void Invoke()
         {
             InvokePersistent(null);
