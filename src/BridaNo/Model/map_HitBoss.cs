@@ -26,7 +26,7 @@ namespace BridaNo.Model
 
         public void ReLoad()
         {
-            this.boss_current_hp = Convert.ToInt32(template_boss.boss_init_hp);
+            this.boss_current_hp = template_boss.boss_init_hp;
             this.question_current_level = question_min_level;
             this.player_current_hp = 3;
             this.player_win_clain = 0;
