@@ -1,7 +1,3 @@
-using System;
-
-
-
 namespace BridaNo.Model
 {
     /// <summary>

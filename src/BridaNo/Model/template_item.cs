@@ -15,7 +15,7 @@ namespace BridaNo.Model
         private string _item_desc;
         private int _item_type;
         /// <summary>
-        /// Stacks in data_item_instance are not limited by this value in the shown code.
+        /// Stacks in data_item_instance are not limited by this value.
         /// </summary>
         private int _item_stack_max;
 
