@@ -263,7 +263,7 @@ public class MatchOnUI : BaseUI
             CommObj<template_question> question;
             if (CommTool.ReadObj(message.ToString(), out question))
             {
-                if (question.code == 1)
+                if (question.code == (int)RetCode.success)
                 {
                     showquestion(question.data);
                 }
@@ -275,7 +275,7 @@ public class MatchOnUI : BaseUI
             CommObj<AnswerNext> an;
             if (CommTool.ReadObj(message.ToString(), out an))
             {
-                if (an.code == 1)
+                if (an.code == (int)RetCode.success)
                 {
                     
                     StartCoroutine(BattleSig(an.data));
@@ -443,7 +443,7 @@ public class MatchOnUI : BaseUI
             CommObj<template_question> question;
             if (CommTool.ReadObj(ls_pdata, out question))
             {
-                if (question.code == 1)
+                if (question.code == (int)RetCode.success)
                 {
                     next_question = question.data;
                 }
