@@ -109,7 +109,7 @@ public class AnswerUI : BaseUI
 	{
 		// The active role is the instance with role_state 1. Its template id drives both the
 		// battle model and the result model.
-		int? role_id = Player.account_data.role_instance_list.Find(q=>q.role_state==1).role_template_id;
+		int? role_id = Player.account_data.role_instance_list.Find(q=>q.role_state==(int)ERoleStatus.enable).role_template_id;
 		UIManager.GetInstance().SetCurrentRoleModel((int)role_id, user_role_node, EAnimation.run);
 		UIManager.GetInstance().SetCurrentRoleModel((int)role_id, account_role_node, EAnimation.victory);
 		RoleRunIn();
@@ -330,7 +330,7 @@ public class AnswerUI : BaseUI
 					ShowBloodBoss(rtns.data.boss_current_hp);
 
 					//计算经验金币
-					if (rtns.data.right == 1)
+					if (rtns.data.right == (int)EAnswer.right)
 					{
 						Player.account_data.account_instance.account_current_coin = rtns.data.account_current_coin;
 						Player.account_data.account_instance.account_current_exp = rtns.data.account_current_exp;
@@ -345,7 +345,7 @@ public class AnswerUI : BaseUI
 					StartCoroutine(BattleSig(rtns.data.right));
 					// This chat requests nothing. The next question comes from CheckEnd once
 					// BattleSig finishes.
-					StartCoroutine(ShowChat(Convert.ToInt32(rtns.data.right == 1 ? stage_chat.stage_chat_right_id : stage_chat.stage_chat_wrong_id)));
+					StartCoroutine(ShowChat(Convert.ToInt32(rtns.data.right == (int)EAnswer.right ? stage_chat.stage_chat_right_id : stage_chat.stage_chat_wrong_id)));
 				}
 			}
 		}
@@ -537,7 +537,7 @@ public class AnswerUI : BaseUI
 	//战斗
 	IEnumerator BattleSig(int right)
 	{
-		if (right != 1)
+		if (right != (int)EAnswer.right)
 		{
 			PlayAudio(Enum.GetName(typeof(EMusic), EMusic.wrong));
 			//播放动画
@@ -743,11 +743,11 @@ public class AnswerUI : BaseUI
 		base.BtnClieck(objclieck);
 		if (objclieck.name == "btn_ok")
 		{
-			SendAnswer(1);
+			SendAnswer((int)EAnswer.right);
 		}
 		if (objclieck.name == "btn_wrong")
 		{
-			SendAnswer(2);
+			SendAnswer((int)EAnswer.wrong);
 		}
 		if (objclieck.name == "btn_exit")
 		{

@@ -142,7 +142,7 @@ public class HallUI: BaseUI
             List<data_role_instance> temp_list = Player.account_data.role_instance_list.OrderBy(q => q.role_template_id).ToList();
             int curindex = 0;
             // Role state 1 marks the active role. If none is marked, stepping starts from index 0.
-            data_role_instance currentitem = temp_list.Find(w => w.role_state == 1);
+            data_role_instance currentitem = temp_list.Find(w => w.role_state == (int)ERoleStatus.enable);
             if (currentitem != null)
             {
                 curindex = temp_list.IndexOf(currentitem);
@@ -249,7 +249,7 @@ public class HallUI: BaseUI
                     Player.account_data.role_instance_list = comobj.data;
                     // Assumes the server's list has exactly one role with state 1. Find returns
                     // null otherwise.
-                    int temp_role_template_id = Player.account_data.role_instance_list.Find(q => q.role_state == 1).role_template_id.Value;
+                    int temp_role_template_id = Player.account_data.role_instance_list.Find(q => q.role_state == (int)ERoleStatus.enable).role_template_id.Value;
                     SetCurrentRoleModel(temp_role_template_id, user_role_model, EAnimation.stand, txt_role_name);
                 }
                 else
@@ -389,7 +389,7 @@ public class HallUI: BaseUI
         txt_gold.text = account.account_current_coin + "";
         txt_zuan.text = (account.account_current_diamond + account.account_current_gold) + "";
         UIManager.GetInstance().LoadAsyncImage(account.account_head_image, GameTool.FindTheChild(com_top, "img_head").GetComponent<Image>());
-        data_role_instance role = Player.account_data.role_instance_list.Find(q => q.role_state == 1);
+        data_role_instance role = Player.account_data.role_instance_list.Find(q => q.role_state == (int)ERoleStatus.enable);
         if (role != null)
         {
             SetCurrentRoleModel(role.role_template_id.Value, user_role_model, EAnimation.stand, txt_role_name);

@@ -184,7 +184,7 @@ public class MatchOnUI : BaseUI
         // Needs exactly one role with role_state 1; Find returns null otherwise and the chained
         // member access throws.
         int role_template_id = Player.account_data.role_instance_list
-            .Find(q => q.role_state == 1)
+            .Find(q => q.role_state == (int)ERoleStatus.enable)
             .role_template_id.Value;
 
         UIManager.GetInstance().SetCurrentRoleModel(role_template_id, account_role_node, EAnimation.fail);
@@ -216,12 +216,12 @@ public class MatchOnUI : BaseUI
         {
             // The player's role is moved to the chosen side first, so the side it stands on always
             // matches the answer sent.
-            if (answer == 1 && myObj.transform.parent.name == "player_right")
+            if (answer == (int)EAnswer.right && myObj.transform.parent.name == "player_right")
             {
                 MoveMyPostion(player_left);
             }
 
-            if (answer == 2 && myObj.transform.parent.name == "player_left")
+            if (answer == (int)EAnswer.wrong && myObj.transform.parent.name == "player_left")
             {
                 MoveMyPostion(player_right);
             }
@@ -436,7 +436,7 @@ public class MatchOnUI : BaseUI
         // right == 1 means the answer was correct; every other value counts as a failure and ends
         // the run. The next question is held before the sweep, as UpdateRoleMove shows it once the
         // runners are in.
-        if (answerNext.curAnswer.right == 1)
+        if (answerNext.curAnswer.right == (int)EAnswer.right)
         {
             PlaySoundByKey(Enum.GetName(typeof(EMusic), EMusic.right));
             is_fail = false;
@@ -461,7 +461,7 @@ public class MatchOnUI : BaseUI
         {
             // Answer 1 is the left side, so the sweep hits the side the server did not take as the
             // answer: answer 1 sweeps the right group, answer 2 the left.
-            is_left = answerNext.curAnswer.answer == 1 ? false : true;
+            is_left = answerNext.curAnswer.answer == (int)EAnswer.right ? false : true;
 
             var pos = aniObj.transform.localPosition;
             pos.x = is_left ? player_left.transform.localPosition.x : player_right.transform.localPosition.x;
@@ -480,7 +480,7 @@ public class MatchOnUI : BaseUI
             yield return new WaitForSecondsRealtime(2.0f);
         }
 
-        if (answerNext.curAnswer.right == 1)
+        if (answerNext.curAnswer.right == (int)EAnswer.right)
         {
             Player.account_data.account_instance.account_current_coin = answerNext.curAnswer.account_current_coin;
             Player.account_data.account_instance.account_current_exp = answerNext.curAnswer.account_current_exp;
@@ -563,12 +563,12 @@ public class MatchOnUI : BaseUI
         
         if (objclieck.name == "btn_ok")
         {
-            SendAnswer(1);
+            SendAnswer((int)EAnswer.right);
         }
 
         if (objclieck.name == "btn_wrong")
         {
-            SendAnswer(2);
+            SendAnswer((int)EAnswer.wrong);
         }
 
         if (objclieck.name == "btn_exit")
@@ -672,7 +672,7 @@ public class MatchOnUI : BaseUI
     public GameObject GetMyRoleModel()
     {
         int role_template_id = Player.account_data.role_instance_list
-            .Find(q => q.role_state == 1)
+            .Find(q => q.role_state == (int)ERoleStatus.enable)
             .role_template_id.Value;
         template_role temp_role =
             Singleton<DataController>.Instance.list_role.Find(q => q.role_template_id == role_template_id);
@@ -682,7 +682,7 @@ public class MatchOnUI : BaseUI
         foreach (var itemp in temp_skins)
         {
             if (Player.account_data.skin_instance_list
-                    .FindAll(q => q.skin_template_id == itemp.skin_template_id && q.skin_state == 1).Count > 0)
+                    .FindAll(q => q.skin_template_id == itemp.skin_template_id && q.skin_state == (int)ESkinStatus.enable).Count > 0)
             {
                 modelid = itemp.skin_init_model_id;
             }
@@ -808,7 +808,7 @@ public class MatchOnUI : BaseUI
             // left is 1, right is 2.
             if (i == 0)
             {
-                int answer = myObj.transform.parent.name == "player_left" ? 1 : 2;
+                int answer = myObj.transform.parent.name == "player_left" ? (int)EAnswer.right : (int)EAnswer.wrong;
                 SendAnswer(answer);
             }
         }

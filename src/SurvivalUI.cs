@@ -203,7 +203,7 @@ public class SurvivalUI : BaseUI
             // Even i goes to the left panel and odd i goes to the right.
             role.direction = i % 2;
             role.pos_index = pos_index;
-            var parent = role.direction == 1 ? player_right : player_left;
+            var parent = role.direction == EPlayerPos.right.GetHashCode() ? player_right : player_left;
             GameObject model_new = null;
             // The player model is only built while myObj is unset, so a later round keeps the
             // model already made.
@@ -239,7 +239,7 @@ public class SurvivalUI : BaseUI
             // pos_index advances only after a right-side role, so each left/right pair shares a
             // slot index. For example, i = 0 and 1 both use slot 0, and i = 2 and 3 both use slot
             // 1.
-            if (role.direction == 1)
+            if (role.direction == EPlayerPos.right.GetHashCode())
             {
                 pos_index++;
             }
@@ -855,8 +855,8 @@ public class SurvivalUI : BaseUI
     IEnumerator MoveHalfRoles()
     {
         yield return new WaitForSecondsRealtime(0.1f);
-        var list_l = list_role.FindAll(q => q.direction == 0 && q.is_me == false);
-        var list_r = list_role.FindAll(q => q.direction == 1 && q.is_me == false);
+        var list_l = list_role.FindAll(q => q.direction == EPlayerPos.left.GetHashCode() && q.is_me == false);
+        var list_r = list_role.FindAll(q => q.direction == EPlayerPos.right.GetHashCode() && q.is_me == false);
         if (list_l.Count > 0 && list_r.Count == 0)
         {
             StartCoroutine(MovelHaflRole(list_l, EPlayerPos.right.GetHashCode()));
