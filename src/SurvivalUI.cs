@@ -177,9 +177,9 @@ public class SurvivalUI : BaseUI
         InitListPos();
         list_role.Clear();
         StartCoroutine(InitListRole());
-        var role_instance = Player.account_data.role_instance_list
+        var role_template_id = Player.account_data.role_instance_list
             .Find(q => q.role_state == ERoleStatus.enable.GetHashCode()).role_template_id;
-        UIManager.GetInstance().SetCurrentRoleModel(role_instance.Value, account_role_node, EAnimation.fail);
+        UIManager.GetInstance().SetCurrentRoleModel(role_template_id.Value, account_role_node, EAnimation.fail);
         UIManager.GetInstance().PlayBackMic("bgm3");
     }
 
@@ -566,11 +566,11 @@ public class SurvivalUI : BaseUI
     /// </summary>
     public GameObject GetMyRoleModel()
     {
-        var role_instance = Player.account_data.role_instance_list
+        var role_template_id = Player.account_data.role_instance_list
             .Find(q => q.role_state == ERoleStatus.enable.GetHashCode()).role_template_id.Value;
-        var role_define = Singleton<DataController>.Instance.list_role.Find(q => q.role_template_id == role_instance);
+        var role_define = Singleton<DataController>.Instance.list_role.Find(q => q.role_template_id == role_template_id);
         int modelid = role_define.role_init_model_id;
-        var skin_define = Singleton<DataController>.Instance.list_skin.FindAll(q => q.role_template_id == role_instance);
+        var skin_define = Singleton<DataController>.Instance.list_skin.FindAll(q => q.role_template_id == role_template_id);
         foreach (var itemp in skin_define)
         {
             var skin_instance = Player.account_data.skin_instance_list.FindAll(q =>
@@ -916,10 +916,10 @@ public class SurvivalUI : BaseUI
         if (self != null)
         {
             int _index = 0;
-            int _index_siz = 0;
+            int sibling_index = 0;
             foreach (var item in self)
             {
-                _index_siz = item.obj.transform.GetSiblingIndex();
+                sibling_index = item.obj.transform.GetSiblingIndex();
                 if (item.pos_index - _index > 0)
                 {
                     break;
@@ -930,7 +930,7 @@ public class SurvivalUI : BaseUI
 
             var parent = direction == EPlayerPos.right.GetHashCode() ? player_right : player_left;
             role.obj.transform.SetParent(parent.transform);
-            role.obj.transform.SetSiblingIndex(_index_siz);
+            role.obj.transform.SetSiblingIndex(sibling_index);
             role.direction = direction;
             role.pos_index = _index;
             role.obj.name = "role_" + _index;
