@@ -315,7 +315,7 @@ public class MatchOnUI : BaseUI
 
             // Sweep ends once the effect has travelled its own height past the top edge of the
             // screen.
-            var ankey = aniObj.GetComponent<RectTransform>().sizeDelta.y + Screen.height / 2;
+            var end_height = aniObj.GetComponent<RectTransform>().sizeDelta.y + Screen.height / 2;
             GameObject obj = player_right;
             if (is_left)
             {
@@ -342,7 +342,7 @@ public class MatchOnUI : BaseUI
                 }
             }
 
-            if (aniObj.transform.localPosition.y >= ankey)
+            if (aniObj.transform.localPosition.y >= end_height)
             {
                 pso.y = -Screen.height / 2;
                 aniObj.transform.localPosition = pso;
@@ -432,7 +432,7 @@ public class MatchOnUI : BaseUI
         // Normalises nextjson to a JSON string so CommTool.ReadObj can parse it, either as a next
         // question or as the end-of-run payload.
         JToken actObj = (JToken)JsonConvert.DeserializeObject(answerNext.nextjson.ToString());
-        string ls_pdata = JsonConvert.SerializeObject(actObj);
+        string next_json = JsonConvert.SerializeObject(actObj);
         // right == 1 means the answer was correct; every other value counts as a failure and ends
         // the run. The next question is held before the sweep, as UpdateRoleMove shows it once the
         // runners are in.
@@ -441,7 +441,7 @@ public class MatchOnUI : BaseUI
             PlaySoundByKey(Enum.GetName(typeof(EMusic), EMusic.right));
             is_fail = false;
             CommObj<template_question> question;
-            if (CommTool.ReadObj(ls_pdata, out question))
+            if (CommTool.ReadObj(next_json, out question))
             {
                 if (question.code == (int)RetCode.success)
                 {
@@ -499,7 +499,7 @@ public class MatchOnUI : BaseUI
 
             CommObj<int> num;
 
-            if (CommTool.ReadObj(ls_pdata, out num))
+            if (CommTool.ReadObj(next_json, out num))
             {
                 GameObject account_node = GameTool.FindTheChild(gameObject, "account_node").gameObject;
                 GameTool.FindTheChild(account_node, "img_win").gameObject.SetActive(false);
@@ -691,22 +691,22 @@ public class MatchOnUI : BaseUI
         template_role_model temp_modle =
             Singleton<DataController>.Instance.list_role_model.Find(q =>
                 q.role_model_template_id == modelid);
-        GameObject objs = UIManager.GetInstance().GetRoleModel(temp_modle.role_model_template_id);
+        GameObject model = UIManager.GetInstance().GetRoleModel(temp_modle.role_model_template_id);
 
         // The player's model is wrapped in a copy of modle_bg so the img_me marker can be drawn
         // above it.
-        GameObject objConnection = Instantiate(modle_bg);
-        objConnection.SetActive(true);
+        GameObject wrapper = Instantiate(modle_bg);
+        wrapper.SetActive(true);
 
 
-        GameObject obj = Instantiate(objs, objConnection.transform);
+        GameObject obj = Instantiate(model, wrapper.transform);
         AnimationState asta = obj.GetComponent<SkeletonGraphic>().AnimationState;
         asta.SetAnimation(0, Enum.GetName(typeof(EAnimation), EAnimation.run), true);
 
-        GameObject me_obj = GameTool.FindTheChild(objConnection, "img_me").gameObject;
+        GameObject me_obj = GameTool.FindTheChild(wrapper, "img_me").gameObject;
         me_obj.transform.SetAsLastSibling();
         me_obj.SetActive(true);
-        return objConnection;
+        return wrapper;
     }
 
     void Update()
@@ -720,7 +720,7 @@ public class MatchOnUI : BaseUI
             aniObj.transform.localPosition = pso;
             aniObj.SetActive(true);
 
-            var ankey = aniObj.GetComponent<RectTransform>().sizeDelta.y + Screen.height / 2;
+            var end_height = aniObj.GetComponent<RectTransform>().sizeDelta.y + Screen.height / 2;
             GameObject obj = player_right;
             if (is_left)
             {
@@ -743,7 +743,7 @@ public class MatchOnUI : BaseUI
                 }
             }
 
-            if (aniObj.transform.localPosition.y >= ankey)
+            if (aniObj.transform.localPosition.y >= end_height)
             {
                 pso.y = -Screen.height / 2;
                 aniObj.transform.localPosition = pso;
