@@ -460,19 +460,19 @@ public class AnswerUI : BaseUI
 		}
 	}
 
-	void PlayRestultAnimation(EAnimation is_win,int star_num)
+	void PlayRestultAnimation(EAnimation result,int star_num)
 	{
 		account_node.SetActive(true);
-		GameTool.FindTheChild(account_node,"img_win").gameObject.SetActive(is_win == EAnimation.victory);
-		GameTool.FindTheChild(account_node,"img_fail").gameObject.SetActive(is_win == EAnimation.fail);
+		GameTool.FindTheChild(account_node,"img_win").gameObject.SetActive(result == EAnimation.victory);
+		GameTool.FindTheChild(account_node,"img_fail").gameObject.SetActive(result == EAnimation.fail);
 		// "num0" shows only for a zero-star result; 1 to 3 stars play the Spine animations "x1" to
 		// "x3", and any other count hides the stars.
 		GameTool.FindTheChild(account_node, "num0").gameObject.SetActive(star_num == 0);
-		GameTool.FindTheChild(account_node,"btn_account_continue").gameObject.SetActive(is_win == EAnimation.fail);
-		GameTool.FindTheChild(account_node, "btn_account_next").gameObject.SetActive(is_win == EAnimation.victory);
+		GameTool.FindTheChild(account_node,"btn_account_continue").gameObject.SetActive(result == EAnimation.fail);
+		GameTool.FindTheChild(account_node, "btn_account_next").gameObject.SetActive(result == EAnimation.victory);
 
 		// The EAnimation name doubles as the Spine animation name and the audio clip name.
-		string animtaion = Enum.GetName(typeof(EAnimation), is_win);
+		string animtaion = Enum.GetName(typeof(EAnimation), result);
 
 		if (account_role != null)
 		{
