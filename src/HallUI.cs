@@ -503,8 +503,8 @@ public class HallUI: BaseUI
 
     public void ShowSpineTest() {
         // Reads the first child of the role holder, which the model setup places there.
-        GameObject wgtemp = user_role_model.transform.GetChild(0).gameObject;
-        SkeletonDataAsset skda = wgtemp.GetComponent<SkeletonGraphic>().skeletonDataAsset;
+        GameObject role_obj = user_role_model.transform.GetChild(0).gameObject;
+        SkeletonDataAsset skda = role_obj.GetComponent<SkeletonGraphic>().skeletonDataAsset;
         if (skda.IsLoaded)
         {
             if (skda.atlasAssets.Count() > 0)
@@ -562,12 +562,12 @@ public class HallUI: BaseUI
             GameObject mod = bundle.LoadAsset<GameObject>(modelname);
             if (mod != null)
             {
-                GameObject comat = Instantiate(mod);
+                GameObject model_obj = Instantiate(mod);
 
                 // Old children are cleared only once a model actually loaded, so a failed load
                 // leaves the current model in place.
                 GameTool.RemoveAllChild(parent);
-                comat.transform.SetParent(parent.transform,false);
+                model_obj.transform.SetParent(parent.transform,false);
             }
 
         }
@@ -590,9 +590,9 @@ public class HallUI: BaseUI
         // receives that sprite.
         foreach (KeyValuePair<string, Image> kitem in dic_img)
         {
-            Sprite gobj = bundle.LoadAsset<Sprite>(kitem.Key);
-            yield return gobj;
-            dic_img[kitem.Key].sprite = gobj;
+            Sprite sprite = bundle.LoadAsset<Sprite>(kitem.Key);
+            yield return sprite;
+            dic_img[kitem.Key].sprite = sprite;
         }
         bundle.Unload(false);
     }
