@@ -29,10 +29,10 @@ public class backgrond_roll : MonoBehaviour
         screenHeight = Screen.height;
         if (Screen.height > 1920)
         {
-            RectTransform trans3 = background_1.GetComponent<RectTransform>();
-            trans3.sizeDelta = new Vector2(trans3.sizeDelta.x, screenHeight);
-            RectTransform trans4 = background_2.GetComponent<RectTransform>();
-            trans4.sizeDelta = new Vector2(trans4.sizeDelta.x, screenHeight);
+            RectTransform rect1 = background_1.GetComponent<RectTransform>();
+            rect1.sizeDelta = new Vector2(rect1.sizeDelta.x, screenHeight);
+            RectTransform rect2 = background_2.GetComponent<RectTransform>();
+            rect2.sizeDelta = new Vector2(rect2.sizeDelta.x, screenHeight);
         }
         Vector3 worldPos = background_2.transform.localPosition;
         worldPos.y = -screenHeight;
