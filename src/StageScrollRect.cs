@@ -35,8 +35,7 @@ public class StageScrollRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         if (!isDraged)
         {
             // Eases 10% of the remaining gap per frame, so speed depends on frame rate.
-            float verticalNormalizedPosition = Mathf.Lerp(scrollRect.verticalNormalizedPosition, targetPagePos, 0.1f);
-            scrollRect.verticalNormalizedPosition = verticalNormalizedPosition;
+            scrollRect.verticalNormalizedPosition = Mathf.Lerp(scrollRect.verticalNormalizedPosition, targetPagePos, 0.1f);
         }
     }
 
