@@ -307,7 +307,7 @@ public class AnswerUI : BaseUI
 			CommObj<template_question> rtns;
 			if (CommTool.ReadObj<CommObj<template_question>>(message.ToString(), out rtns))
 			{
-				if (rtns.code == (int)RetCode.success)
+				if (rtns.code == (int)Rsp_Code.ok)
 				{
 					StartCoroutine(ShowQuestion(rtns));
 				}
@@ -319,7 +319,7 @@ public class AnswerUI : BaseUI
 			CommObj<AnswerRep> rtns;
 			if (CommTool.ReadObj<CommObj<AnswerRep>>(message.ToString(), out rtns))
 			{
-				if (rtns.code == (int)RetCode.success)
+				if (rtns.code == (int)Rsp_Code.ok)
 				{
 					//根据新的用户血量显示血量
 					battlePara.mapboss.player_current_hp = rtns.data.player_current_hp;

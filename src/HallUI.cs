@@ -201,7 +201,7 @@ public class HallUI: BaseUI
             CommObj<List<date_stage_instance>> comobj = null;
             if (CommTool.ReadObj<CommObj<List<date_stage_instance>>>(message.ToString(), out comobj))
             {
-                if (comobj.code == (int)RetCode.success)
+                if (comobj.code == (int)Rsp_Code.ok)
                 {
                     Player.account_data.stage_instance_list = comobj.data;
                     UIManager.GetInstance().ShowUI(EUiId.StageUI, null);
@@ -218,7 +218,7 @@ public class HallUI: BaseUI
             CommObj<int> comobj = null;
             if (CommTool.ReadObj<CommObj<int>>(message.ToString(), out comobj))
             {
-                if (comobj.code == (int)RetCode.success)
+                if (comobj.code == (int)Rsp_Code.ok)
                 {
                     //匹配成功
                     UIManager.GetInstance().ShowUI(EUiId.MatchOnUI, null);
@@ -231,7 +231,7 @@ public class HallUI: BaseUI
             CommObj<int> comobj = null;
             if (CommTool.ReadObj<CommObj<int>>(message.ToString(), out comobj))
             {
-                if (comobj.code == (int)RetCode.success)
+                if (comobj.code == (int)Rsp_Code.ok)
                 {
                     //匹配成功
                     UIManager.GetInstance().ShowUI(EUiId.SurvivalUI, null);
@@ -244,7 +244,7 @@ public class HallUI: BaseUI
             CommObj<List<data_role_instance>> comobj = null;
             if (CommTool.ReadObj<CommObj<List<data_role_instance>>>(message.ToString(), out comobj))
             {
-                if (comobj.code == (int)RetCode.success)
+                if (comobj.code == (int)Rsp_Code.ok)
                 {
                     Player.account_data.role_instance_list = comobj.data;
                     // Assumes the server's list has exactly one role with state 1. Find returns
@@ -264,7 +264,7 @@ public class HallUI: BaseUI
             CommObj<RoomInfo> comobj = null;
             if (CommTool.ReadObj<CommObj<RoomInfo>>(message.ToString(), out comobj))
             {
-                if (comobj.code == (int)RetCode.success)
+                if (comobj.code == (int)Rsp_Code.ok)
                 {
                     //返回大厅
                     GameDefine.ws_room = comobj.data.socket_addr;
@@ -279,7 +279,7 @@ public class HallUI: BaseUI
             if (CommTool.ReadObj<CommObj<string>>(message.ToString(), out comobj))
             {
                 //data 数据加入的大厅的 IP 
-                if (comobj.code == (int)RetCode.success)
+                if (comobj.code == (int)Rsp_Code.ok)
                 {
                     // The old logic address is sent as oldlogic, so this string must be built
                     // before http_logic is replaced below.
@@ -302,7 +302,7 @@ public class HallUI: BaseUI
             CommObj<RoomInfo> comobj = null;
             if (CommTool.ReadObj<CommObj<RoomInfo>>(message.ToString(), out comobj))
             {
-                if (comobj.code == (int)RetCode.success)
+                if (comobj.code == (int)Rsp_Code.ok)
                 {
                     //返回大厅
                     GameDefine.ws_room = comobj.data.socket_addr;
@@ -320,7 +320,7 @@ public class HallUI: BaseUI
             CommObj<List<MapMail>> comobj = null;
             if (CommTool.ReadObj<CommObj<List<MapMail>>>(message.ToString(), out comobj))
             {
-                if (comobj.code == (int)RetCode.success)
+                if (comobj.code == (int)Rsp_Code.ok)
                 {
                     if (comobj.data != null && comobj.data.Count > 0)
                     {
@@ -365,7 +365,7 @@ public class HallUI: BaseUI
             CommObj<string> comobj = null;
             if (CommTool.ReadObj<CommObj<string>>(message.ToString(), out comobj))
             {
-                if (comobj.code == (int)RetCode.success)
+                if (comobj.code == (int)Rsp_Code.ok)
                 {
                     // The notice is re-sent every 20 seconds. Comparing trimmed text avoids
                     // restarting the scroll when nothing changed.

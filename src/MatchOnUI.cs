@@ -263,7 +263,7 @@ public class MatchOnUI : BaseUI
             CommObj<template_question> question;
             if (CommTool.ReadObj(message.ToString(), out question))
             {
-                if (question.code == (int)RetCode.success)
+                if (question.code == (int)Rsp_Code.ok)
                 {
                     showquestion(question.data);
                 }
@@ -275,7 +275,7 @@ public class MatchOnUI : BaseUI
             CommObj<AnswerNext> an;
             if (CommTool.ReadObj(message.ToString(), out an))
             {
-                if (an.code == (int)RetCode.success)
+                if (an.code == (int)Rsp_Code.ok)
                 {
                     
                     StartCoroutine(BattleSig(an.data));
@@ -443,7 +443,7 @@ public class MatchOnUI : BaseUI
             CommObj<template_question> question;
             if (CommTool.ReadObj(next_json, out question))
             {
-                if (question.code == (int)RetCode.success)
+                if (question.code == (int)Rsp_Code.ok)
                 {
                     next_question = question.data;
                 }
