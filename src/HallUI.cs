@@ -142,7 +142,7 @@ public class HallUI: BaseUI
             List<data_role_instance> temp_list = Player.account_data.role_instance_list.OrderBy(q => q.role_template_id).ToList();
             int curindex = 0;
             // Role state 1 marks the active role. If none is marked, stepping starts from index 0.
-            data_role_instance currentitem = temp_list.Find(w => w.role_state == 1);
+            data_role_instance currentitem = temp_list.Find(w => w.role_state == (int)ERoleStatus.enable);
             if (currentitem != null)
             {
                 curindex = temp_list.IndexOf(currentitem);
@@ -201,7 +201,7 @@ public class HallUI: BaseUI
             CommObj<List<date_stage_instance>> comobj = null;
             if (CommTool.ReadObj<CommObj<List<date_stage_instance>>>(message.ToString(), out comobj))
             {
-                if (comobj.code == 1)
+                if (comobj.code == (int)Rsp_Code.ok)
                 {
                     Player.account_data.stage_instance_list = comobj.data;
                     UIManager.GetInstance().ShowUI(EUiId.StageUI, null);
@@ -218,7 +218,7 @@ public class HallUI: BaseUI
             CommObj<int> comobj = null;
             if (CommTool.ReadObj<CommObj<int>>(message.ToString(), out comobj))
             {
-                if (comobj.code == 1)
+                if (comobj.code == (int)Rsp_Code.ok)
                 {
                     //匹配成功
                     UIManager.GetInstance().ShowUI(EUiId.MatchOnUI, null);
@@ -231,7 +231,7 @@ public class HallUI: BaseUI
             CommObj<int> comobj = null;
             if (CommTool.ReadObj<CommObj<int>>(message.ToString(), out comobj))
             {
-                if (comobj.code == 1)
+                if (comobj.code == (int)Rsp_Code.ok)
                 {
                     //匹配成功
                     UIManager.GetInstance().ShowUI(EUiId.SurvivalUI, null);
@@ -244,12 +244,12 @@ public class HallUI: BaseUI
             CommObj<List<data_role_instance>> comobj = null;
             if (CommTool.ReadObj<CommObj<List<data_role_instance>>>(message.ToString(), out comobj))
             {
-                if (comobj.code == 1)
+                if (comobj.code == (int)Rsp_Code.ok)
                 {
                     Player.account_data.role_instance_list = comobj.data;
                     // Assumes the server's list has exactly one role with state 1. Find returns
                     // null otherwise.
-                    int temp_role_template_id = Player.account_data.role_instance_list.Find(q => q.role_state == 1).role_template_id.Value;
+                    int temp_role_template_id = Player.account_data.role_instance_list.Find(q => q.role_state == (int)ERoleStatus.enable).role_template_id.Value;
                     SetCurrentRoleModel(temp_role_template_id, user_role_model, EAnimation.stand, txt_role_name);
                 }
                 else
@@ -264,7 +264,7 @@ public class HallUI: BaseUI
             CommObj<RoomInfo> comobj = null;
             if (CommTool.ReadObj<CommObj<RoomInfo>>(message.ToString(), out comobj))
             {
-                if (comobj.code == 1)
+                if (comobj.code == (int)Rsp_Code.ok)
                 {
                     //返回大厅
                     GameDefine.ws_room = comobj.data.socket_addr;
@@ -279,7 +279,7 @@ public class HallUI: BaseUI
             if (CommTool.ReadObj<CommObj<string>>(message.ToString(), out comobj))
             {
                 //data 数据加入的大厅的 IP 
-                if (comobj.code == 1)
+                if (comobj.code == (int)Rsp_Code.ok)
                 {
                     // The old logic address is sent as oldlogic, so this string must be built
                     // before http_logic is replaced below.
@@ -302,7 +302,7 @@ public class HallUI: BaseUI
             CommObj<RoomInfo> comobj = null;
             if (CommTool.ReadObj<CommObj<RoomInfo>>(message.ToString(), out comobj))
             {
-                if (comobj.code == 1)
+                if (comobj.code == (int)Rsp_Code.ok)
                 {
                     //返回大厅
                     GameDefine.ws_room = comobj.data.socket_addr;
@@ -320,7 +320,7 @@ public class HallUI: BaseUI
             CommObj<List<MapMail>> comobj = null;
             if (CommTool.ReadObj<CommObj<List<MapMail>>>(message.ToString(), out comobj))
             {
-                if (comobj.code == 1)
+                if (comobj.code == (int)Rsp_Code.ok)
                 {
                     if (comobj.data != null && comobj.data.Count > 0)
                     {
@@ -365,7 +365,7 @@ public class HallUI: BaseUI
             CommObj<string> comobj = null;
             if (CommTool.ReadObj<CommObj<string>>(message.ToString(), out comobj))
             {
-                if (comobj.code == 1)
+                if (comobj.code == (int)Rsp_Code.ok)
                 {
                     // The notice is re-sent every 20 seconds. Comparing trimmed text avoids
                     // restarting the scroll when nothing changed.
@@ -389,7 +389,7 @@ public class HallUI: BaseUI
         txt_gold.text = account.account_current_coin + "";
         txt_zuan.text = (account.account_current_diamond + account.account_current_gold) + "";
         UIManager.GetInstance().LoadAsyncImage(account.account_head_image, GameTool.FindTheChild(com_top, "img_head").GetComponent<Image>());
-        data_role_instance role = Player.account_data.role_instance_list.Find(q => q.role_state == 1);
+        data_role_instance role = Player.account_data.role_instance_list.Find(q => q.role_state == (int)ERoleStatus.enable);
         if (role != null)
         {
             SetCurrentRoleModel(role.role_template_id.Value, user_role_model, EAnimation.stand, txt_role_name);
@@ -503,8 +503,8 @@ public class HallUI: BaseUI
 
     public void ShowSpineTest() {
         // Reads the first child of the role holder, which the model setup places there.
-        GameObject wgtemp = user_role_model.transform.GetChild(0).gameObject;
-        SkeletonDataAsset skda = wgtemp.GetComponent<SkeletonGraphic>().skeletonDataAsset;
+        GameObject role_obj = user_role_model.transform.GetChild(0).gameObject;
+        SkeletonDataAsset skda = role_obj.GetComponent<SkeletonGraphic>().skeletonDataAsset;
         if (skda.IsLoaded)
         {
             if (skda.atlasAssets.Count() > 0)
@@ -562,12 +562,12 @@ public class HallUI: BaseUI
             GameObject mod = bundle.LoadAsset<GameObject>(modelname);
             if (mod != null)
             {
-                GameObject comat = Instantiate(mod);
+                GameObject model_obj = Instantiate(mod);
 
                 // Old children are cleared only once a model actually loaded, so a failed load
                 // leaves the current model in place.
                 GameTool.RemoveAllChild(parent);
-                comat.transform.SetParent(parent.transform,false);
+                model_obj.transform.SetParent(parent.transform,false);
             }
 
         }
@@ -590,9 +590,9 @@ public class HallUI: BaseUI
         // receives that sprite.
         foreach (KeyValuePair<string, Image> kitem in dic_img)
         {
-            Sprite gobj = bundle.LoadAsset<Sprite>(kitem.Key);
-            yield return gobj;
-            dic_img[kitem.Key].sprite = gobj;
+            Sprite sprite = bundle.LoadAsset<Sprite>(kitem.Key);
+            yield return sprite;
+            dic_img[kitem.Key].sprite = sprite;
         }
         bundle.Unload(false);
     }
