@@ -261,9 +261,9 @@ public class GamePKUI : RoomUI
 		for (int i = 0; i < Player.user_info.Count; i++) {
 			RoomUser user = Player.user_info [i];
 			Role role = new Role ();
-			role.direction = 0;
+			role.direction = (int)UICore.EPlayerPos.left;
 			role.pos_index = pos_index;
-			GameObject parent = role.direction == 1 ? this.player_right : this.player_left; 
+			GameObject parent = role.direction == (int)UICore.EPlayerPos.right ? this.player_right : this.player_left; 
 			GameObject go = GetRoleModelById (user);
 			go.transform.SetParent (parent.transform);
 			if (user.uid == Player.uid) {
@@ -281,7 +281,7 @@ public class GamePKUI : RoomUI
 			go.transform.DOLocalMove (this.list_pos [pos_index], 0.3f);
 
 			list_role.Add (role);
-			if (role.direction == 1) {
+			if (role.direction == (int)UICore.EPlayerPos.right) {
 				right_num++;
 				txt_right_num.text = right_num.ToString ();
 			} else {
@@ -335,13 +335,13 @@ public class GamePKUI : RoomUI
 			Role role = list_role.Find((Role q) => {
 				return q.is_me == true;
 			});
-			if(answer == 1 && role.obj.transform.parent.name == "player_right")
+			if(answer == (int)UICore.EAnswer.right && role.obj.transform.parent.name == "player_right")
 			{
-				this.MoveRole(role, 0);
+				this.MoveRole(role, (int)UICore.EPlayerPos.left);
 			}
-			if(answer == 2 && role.obj.transform.parent.name == "player_left")
+			if(answer == (int)UICore.EAnswer.wrong && role.obj.transform.parent.name == "player_left")
 			{
-				this.MoveRole(role, 1);
+				this.MoveRole(role, (int)UICore.EPlayerPos.right);
 			}
 		}
 		cur_select = answer;
@@ -470,7 +470,7 @@ public class GamePKUI : RoomUI
 					return q.uid == item.uid;
 				});
 				if (role != null) {
-					int dir = item.answer == 1 ? 0 : 1;
+					int dir = item.answer == (int)UICore.EAnswer.right ? (int)UICore.EPlayerPos.left : (int)UICore.EPlayerPos.right;
 					if (role.direction != dir) {
 						this.MoveRole (role, dir);
 					}
@@ -492,7 +492,7 @@ public class GamePKUI : RoomUI
 			if (this.aniObj != null) {
 				// right == 1 means the correct side is left, so the hazard hits the right side.
 				// is_left marks the side being wiped, not the winning side.
-				this.is_left = myAnwer.right == 1 ? false : true;
+				this.is_left = myAnwer.right == (int)UICore.EAnswer.right ? false : true;
 				Vector3 pos = this.aniObj.transform.localPosition;
 				pos.x = this.is_left ? this.player_left.transform.localPosition.x : this.player_right.transform.localPosition.x;
 				// The hazard starts below the panel and Update moves it upward.
@@ -563,10 +563,10 @@ public class GamePKUI : RoomUI
 			UICore.UIManager.GetInstance ().ShareContent ("我答对了" + this.txt_clain.text + "题，你能对几题", "轮到你表演正真技术的时候了", UICore.GameDefine.http_share_img, UICore.GameDefine.http_share,1);
 		}
 		if (objclieck.name == "btn_ok") {
-			this.ChooseAnswer (1);
+			this.ChooseAnswer ((int)UICore.EAnswer.right);
 		}
 		if (objclieck.name == "btn_wrong") {
-			this.ChooseAnswer (2);
+			this.ChooseAnswer ((int)UICore.EAnswer.wrong);
 		}
 		if (objclieck.name == "btn_exit") {
 			this.ExitConfirmUI.SetActive (true);
@@ -658,7 +658,7 @@ public class GamePKUI : RoomUI
 			this.aniObj.SetActive (true);
 			float end_y = this.aniObj.GetComponent<RectTransform>().sizeDelta.y + (float)(Screen.height / 2);
 			GameObject role_parent = this.player_right;
-			int direction = this.is_left ? 0 : 1;
+			int direction = this.is_left ? (int)UICore.EPlayerPos.left : (int)UICore.EPlayerPos.right;
 			var all = this.list_role.FindAll ((Role q) => {
 				return q.direction == direction;
 			}).OrderBy ((Role q) => {
@@ -756,7 +756,7 @@ public class GamePKUI : RoomUI
 				Role role = list_role.Find ((Role q) => {
 					return q.is_me == true;
 				});
-				int my_answer = role.direction == 0 ? 1 : 2;
+				int my_answer = role.direction == (int)UICore.EPlayerPos.left ? (int)UICore.EAnswer.right : (int)UICore.EAnswer.wrong;
 				if (this.cur_select > 0) {
 					my_answer = this.cur_select;
 				}
@@ -799,7 +799,7 @@ public class GamePKUI : RoomUI
 	{
 		this.txt_left_num.text = player_left.transform.childCount.ToString ();
 		this.txt_right_num.text = player_right.transform.childCount.ToString ();
-		GameObject parent = direction == 1 ? this.player_right : player_left;
+		GameObject parent = direction == (int)UICore.EPlayerPos.right ? this.player_right : player_left;
 		// For example, 7 roles give num = 3, so three roles move and four stay.
 		int num = list.Count / 2;
 		for (int i = 0; i < num; i++) {
@@ -824,7 +824,7 @@ public class GamePKUI : RoomUI
 		// are kept at zero or above.
 		int left_num = int.Parse(this.txt_left_num.text);
 		int right_num = int.Parse(this.txt_right_num.text);
-		if (direction == 1) {
+		if (direction == (int)UICore.EPlayerPos.right) {
 			left_num--;
 			right_num++;
 		} else {
@@ -843,16 +843,16 @@ public class GamePKUI : RoomUI
 	{
 		yield return new WaitForSecondsRealtime (0.1f);
 		List<Role> list_l = list_role.FindAll ((Role q) => {
-			return q.direction == 0 && q.is_me == false;
+			return q.direction == (int)UICore.EPlayerPos.left && q.is_me == false;
 		});
 		List<Role> list_r = list_role.FindAll ((Role q) => {
-			return q.direction == 1 && q.is_me == false;
+			return q.direction == (int)UICore.EPlayerPos.right && q.is_me == false;
 		});
 		if (list_l.Count > 0 && list_r.Count == 0) {
-			base.StartCoroutine (this.MovelHaflRole (list_l, 1));
+			base.StartCoroutine (this.MovelHaflRole (list_l, (int)UICore.EPlayerPos.right));
 		}
 		if (list_r.Count > 0 && list_l.Count == 0) {
-			base.StartCoroutine (this.MovelHaflRole (list_r, 0));
+			base.StartCoroutine (this.MovelHaflRole (list_r, (int)UICore.EPlayerPos.left));
 		}
 	}
 
@@ -872,19 +872,19 @@ public class GamePKUI : RoomUI
 			for(int i = 0;i < move_count; i++)
 			{
 				List<Role> list_l = list_role.FindAll ((Role q) => {
-					return q.direction == 0 && q.is_me == false;
+					return q.direction == (int)UICore.EPlayerPos.left && q.is_me == false;
 				});
 				List<Role> list_r = list_role.FindAll ((Role q) => {
-					return q.direction == 1 && q.is_me == false;
+					return q.direction == (int)UICore.EPlayerPos.right && q.is_me == false;
 				});
 				if (list_l.Count >= list_r.Count) {
 					int rand_index = UnityEngine.Random.Range (0, list_l.Count);
 					Role role = list_l [rand_index];
-					this.MoveRole (role, 1);
+					this.MoveRole (role, (int)UICore.EPlayerPos.right);
 				} else {
 					int rand_index = UnityEngine.Random.Range (0, list_r.Count);
 					Role role = list_r [rand_index];
-					this.MoveRole (role, 0);
+					this.MoveRole (role, (int)UICore.EPlayerPos.left);
 				}
 				yield return new WaitForSecondsRealtime (0.5f);
 			}
@@ -913,7 +913,7 @@ public class GamePKUI : RoomUI
 				}
 				target_index++;
 			}
-			GameObject go = direction == 1 ? this.player_right : this.player_left;
+			GameObject go = direction == (int)UICore.EPlayerPos.right ? this.player_right : this.player_left;
 			role.obj.transform.SetParent (go.transform);
 			role.obj.transform.SetSiblingIndex (target_child_index);
 			role.direction = direction;
