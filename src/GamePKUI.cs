@@ -244,7 +244,7 @@ public class GamePKUI : RoomUI
 		// Likewise .Value throws if the id is null, so the account must always have exactly one
 		// active role.
 		int my_role_id = Player.account_data.role_instance_list.Find ((data_role_instance q) => {
-			return q.role_state == 1;
+			return q.role_state == (int)UICore.ERoleStatus.enable;
 		}).role_template_id.Value;
 		UICore.UIManager.GetInstance().SetCurrentRoleModel(my_role_id, this.account_role_node, UICore.EAnimation.fail);
 		UICore.UIManager.GetInstance().PlayBackMic("bgm3");
@@ -598,7 +598,7 @@ public class GamePKUI : RoomUI
 	public GameObject GetMyRoleModel()
 	{
 		int my_role_id = Player.account_data.role_instance_list.Find ((data_role_instance q) => {
-			return q.role_state == 1;
+			return q.role_state == (int)UICore.ERoleStatus.enable;
 		}).role_template_id.Value;
 		template_role role = Singleton<DataController>.Instance.list_role.Find ((template_role q) => {
 			return q.role_template_id == my_role_id;
@@ -609,7 +609,7 @@ public class GamePKUI : RoomUI
 		});
 		foreach (template_skin itemp in list_skin) {
 			if (Player.account_data.skin_instance_list.FindAll ((data_skin_instance q) => {
-				return q.skin_template_id == itemp.skin_template_id && q.skin_state == 1;
+				return q.skin_template_id == itemp.skin_template_id && q.skin_state == (int)UICore.ESkinStatus.enable;
 			}).Count > 0) {
 				modelid = itemp.skin_init_model_id;
 			}
