@@ -166,7 +166,7 @@ public class FriendPKUI: BaseUI
             CommObj<string> res = null;
             if (CommTool.ReadObj(message.ToString(), out res))
             {
-                if (res.code != 1)
+                if (res.code != (int)RetCode.success)
                 {
                     ShowToast(res.msg);
                 }
@@ -187,7 +187,7 @@ public class FriendPKUI: BaseUI
             CommObj<string> res = null;
             if (CommTool.ReadObj(message.ToString(), out res))
             {
-                if (res.code != 1)
+                if (res.code != (int)RetCode.success)
                 {
                     ShowToast(res.msg);
                 }
@@ -200,7 +200,7 @@ public class FriendPKUI: BaseUI
             CommObj<string> res = null;
             if (CommTool.ReadObj(message.ToString(), out res))
             {
-                if (res.code == 1)
+                if (res.code == (int)RetCode.success)
                 {
                 }
             }
@@ -212,7 +212,7 @@ public class FriendPKUI: BaseUI
             CommObj<List<RoomUser>> res = null;
             if (CommTool.ReadObj(message.ToString(), out res))
             {
-                if (res.code == 1)
+                if (res.code == (int)RetCode.success)
                 {
                     Player.user_info = res.data;
                     InitScrollData(res.data);
@@ -226,7 +226,7 @@ public class FriendPKUI: BaseUI
             CommObj<template_question> res = null;
             if (CommTool.ReadObj(message.ToString(), out res))
             {
-                if (res.code == 1)
+                if (res.code == (int)RetCode.success)
                 {
                     // The tick count is stored before GamePKUI opens with the first question.
                     UIManager.ticks = GameTool.GetCurentTicks();
