@@ -181,7 +181,7 @@ public class ChatUI : BaseUI
     }
 
     /// <summary>
-    /// Never called in the shown code.
+    /// Nothing calls it.
     /// </summary>
     void onSkipToBottomShow()
     {

@@ -106,7 +106,7 @@ public class FriendPKUI: BaseUI
             }
 
             // Start is shown only to the creator (creat 1) whose uid matches this account. Once
-            // shown, nothing in the code shown here hides it again.
+            // shown, nothing hides it again.
             if (item.creat == 1 && item.uid == Player.account_data.account_instance_id)
             {
                 bolIsMe = true;
