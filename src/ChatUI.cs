@@ -137,7 +137,7 @@ public class ChatUI : BaseUI
             CommObj<string> res = null;
             if (CommTool.ReadObj(message.ToString(), out res))
             {
-                if (res.code == (int)RetCode.success)
+                if (res.code == (int)Rsp_Code.ok)
                 {
                     MsgClient mc = new MsgClient();
                     mc.friend_instance_id = friend_instance_id;

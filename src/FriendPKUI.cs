@@ -166,7 +166,7 @@ public class FriendPKUI: BaseUI
             CommObj<string> res = null;
             if (CommTool.ReadObj(message.ToString(), out res))
             {
-                if (res.code != (int)RetCode.success)
+                if (res.code != (int)Rsp_Code.ok)
                 {
                     ShowToast(res.msg);
                 }
@@ -187,7 +187,7 @@ public class FriendPKUI: BaseUI
             CommObj<string> res = null;
             if (CommTool.ReadObj(message.ToString(), out res))
             {
-                if (res.code != (int)RetCode.success)
+                if (res.code != (int)Rsp_Code.ok)
                 {
                     ShowToast(res.msg);
                 }
@@ -200,7 +200,7 @@ public class FriendPKUI: BaseUI
             CommObj<string> res = null;
             if (CommTool.ReadObj(message.ToString(), out res))
             {
-                if (res.code == (int)RetCode.success)
+                if (res.code == (int)Rsp_Code.ok)
                 {
                 }
             }
@@ -212,7 +212,7 @@ public class FriendPKUI: BaseUI
             CommObj<List<RoomUser>> res = null;
             if (CommTool.ReadObj(message.ToString(), out res))
             {
-                if (res.code == (int)RetCode.success)
+                if (res.code == (int)Rsp_Code.ok)
                 {
                     Player.user_info = res.data;
                     InitScrollData(res.data);
@@ -226,7 +226,7 @@ public class FriendPKUI: BaseUI
             CommObj<template_question> res = null;
             if (CommTool.ReadObj(message.ToString(), out res))
             {
-                if (res.code == (int)RetCode.success)
+                if (res.code == (int)Rsp_Code.ok)
                 {
                     // The tick count is stored before GamePKUI opens with the first question.
                     UIManager.ticks = GameTool.GetCurentTicks();

@@ -142,7 +142,7 @@ public class FriendUI : BaseUI {
 			CommObj<List<FriendModel>> obj = null;
 			if (CommTool.ReadObj<CommObj<List<FriendModel>>>(message.ToString(), out obj))
 			{
-				if (obj.code == (int)RetCode.success)
+				if (obj.code == (int)Rsp_Code.ok)
 				{
 					Player.list_friend = obj.data;
 
@@ -159,7 +159,7 @@ public class FriendUI : BaseUI {
 			CommObj<List<FriendModel>> obj = null;
 			if (CommTool.ReadObj<CommObj<List<FriendModel>>>(message.ToString(), out obj))
 			{
-				if (obj.code == (int)RetCode.success)
+				if (obj.code == (int)Rsp_Code.ok)
 				{
 					InitSearchList(obj.data);
 				}
@@ -174,7 +174,7 @@ public class FriendUI : BaseUI {
 			CommObj<string> obj = null;
 			if (CommTool.ReadObj<CommObj<string>>(message.ToString(), out obj))
 			{
-				if (obj.code == (int)RetCode.success)
+				if (obj.code == (int)Rsp_Code.ok)
 				{
 				}
 				else
@@ -188,7 +188,7 @@ public class FriendUI : BaseUI {
 			CommObj<FriendModel> rtns = null;
 			if (CommTool.ReadObj<CommObj<FriendModel>>(message.ToString(), out rtns))
 			{
-				if (rtns.code == (int)RetCode.success)
+				if (rtns.code == (int)Rsp_Code.ok)
 				{
 					if (rtns.data != null)
 					{
@@ -227,7 +227,7 @@ public class FriendUI : BaseUI {
 			CommObj<FriendModel> rtns = null;
 			if (CommTool.ReadObj<CommObj<FriendModel>>(message.ToString(), out rtns))
 			{
-				if (rtns.code == (int)RetCode.success)
+				if (rtns.code == (int)Rsp_Code.ok)
 				{
 					if (rtns.data != null)
 					{
@@ -255,7 +255,7 @@ public class FriendUI : BaseUI {
 			CommObj<string> obj = null;
 			if (CommTool.ReadObj<CommObj<string>>(message.ToString(), out obj))
 			{
-				if (obj.code == (int)RetCode.success)
+				if (obj.code == (int)Rsp_Code.ok)
 				{
 				}
 				else
@@ -269,7 +269,7 @@ public class FriendUI : BaseUI {
 			CommObj<string> obj = null;
 			if (CommTool.ReadObj<CommObj<string>>(message.ToString(), out obj))
 			{
-				if (obj.code == (int)RetCode.success)
+				if (obj.code == (int)Rsp_Code.ok)
 				{
 				}
 				else

@@ -370,7 +370,7 @@ public class GamePKUI : RoomUI
 			// The question is only stored, not shown. It is displayed either by ReadyGo or after
 			// the hazard finishes in Update, so a new question never interrupts the running sweep;
 			// one that comes after those has been waited for and is shown at once.
-			if (CommTool.ReadObj<CommObj<template_question>> (message.ToString (), out result) && result.code == (int)UICore.RetCode.success) {
+			if (CommTool.ReadObj<CommObj<template_question>> (message.ToString (), out result) && result.code == (int)UICore.Rsp_Code.ok) {
 				UICore.UIManager.ticks = GameTool.GetCurentTicks ();
 				this.next_question = result.data;
 				if (this.wait_question) {
@@ -380,13 +380,13 @@ public class GamePKUI : RoomUI
 		}
 		if (eventCode == OpCode.show_answer) {
 			CommObj<List<AnswerRep>> result = null;
-			if (CommTool.ReadObj<CommObj<List<AnswerRep>>> (message.ToString (), out result) && result.code == (int)UICore.RetCode.success) {
+			if (CommTool.ReadObj<CommObj<List<AnswerRep>>> (message.ToString (), out result) && result.code == (int)UICore.Rsp_Code.ok) {
 				base.StartCoroutine(this.ShowAnswer(result.data));
 			}
 		}
 		if (eventCode == OpCode.room_cancle) {
 			CommObj<string> result = null;
-			if (CommTool.ReadObj<CommObj<string>> (message.ToString (), out result) && result.code == (int)UICore.RetCode.success) {
+			if (CommTool.ReadObj<CommObj<string>> (message.ToString (), out result) && result.code == (int)UICore.Rsp_Code.ok) {
 				this.RemoveUI ();
 				GameTool.ClearMemory ();
 				UICore.UIManager.GetInstance ().ShowUI (UICore.EUiId.HallUI, null);
