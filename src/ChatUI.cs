@@ -137,7 +137,7 @@ public class ChatUI : BaseUI
             CommObj<string> res = null;
             if (CommTool.ReadObj(message.ToString(), out res))
             {
-                if (res.code == 1)
+                if (res.code == (int)Rsp_Code.ok)
                 {
                     MsgClient mc = new MsgClient();
                     mc.friend_instance_id = friend_instance_id;
@@ -181,7 +181,7 @@ public class ChatUI : BaseUI
     }
 
     /// <summary>
-    /// Never called in the shown code.
+    /// Nothing calls it.
     /// </summary>
     void onSkipToBottomShow()
     {

@@ -106,7 +106,7 @@ public class FriendPKUI: BaseUI
             }
 
             // Start is shown only to the creator (creat 1) whose uid matches this account. Once
-            // shown, nothing in the code shown here hides it again.
+            // shown, nothing hides it again.
             if (item.creat == 1 && item.uid == Player.account_data.account_instance_id)
             {
                 bolIsMe = true;
@@ -166,7 +166,7 @@ public class FriendPKUI: BaseUI
             CommObj<string> res = null;
             if (CommTool.ReadObj(message.ToString(), out res))
             {
-                if (res.code != 1)
+                if (res.code != (int)Rsp_Code.ok)
                 {
                     ShowToast(res.msg);
                 }
@@ -187,7 +187,7 @@ public class FriendPKUI: BaseUI
             CommObj<string> res = null;
             if (CommTool.ReadObj(message.ToString(), out res))
             {
-                if (res.code != 1)
+                if (res.code != (int)Rsp_Code.ok)
                 {
                     ShowToast(res.msg);
                 }
@@ -200,7 +200,7 @@ public class FriendPKUI: BaseUI
             CommObj<string> res = null;
             if (CommTool.ReadObj(message.ToString(), out res))
             {
-                if (res.code == 1)
+                if (res.code == (int)Rsp_Code.ok)
                 {
                 }
             }
@@ -212,7 +212,7 @@ public class FriendPKUI: BaseUI
             CommObj<List<RoomUser>> res = null;
             if (CommTool.ReadObj(message.ToString(), out res))
             {
-                if (res.code == 1)
+                if (res.code == (int)Rsp_Code.ok)
                 {
                     Player.user_info = res.data;
                     InitScrollData(res.data);
@@ -226,7 +226,7 @@ public class FriendPKUI: BaseUI
             CommObj<template_question> res = null;
             if (CommTool.ReadObj(message.ToString(), out res))
             {
-                if (res.code == 1)
+                if (res.code == (int)Rsp_Code.ok)
                 {
                     // The tick count is stored before GamePKUI opens with the first question.
                     UIManager.ticks = GameTool.GetCurentTicks();
