@@ -304,30 +304,30 @@ public class ActivityUI : BaseUI
             template_activity act=Singleton<DataController>.Instance.list_activity.Find(q=>q.activity_template_id==item.activity_template_id);
             if (act != null)
             {
-                GameObject dragondata = UnityEngine.Object.Instantiate<GameObject>(item_obj);
-                dragondata.transform.SetParent(item_obj.transform.parent, false);
-                dragondata.name = act.activity_template_id.ToString();
-                dragondata.GetComponent<UnityEngine.UI.Toggle>().onValueChanged.AddListener(value =>
+                GameObject act_toggle = UnityEngine.Object.Instantiate<GameObject>(item_obj);
+                act_toggle.transform.SetParent(item_obj.transform.parent, false);
+                act_toggle.name = act.activity_template_id.ToString();
+                act_toggle.GetComponent<UnityEngine.UI.Toggle>().onValueChanged.AddListener(value =>
                 {
-                    Toggle_Clieck(dragondata);
+                    Toggle_Clieck(act_toggle);
                 });
                 // Setting isOn raises onValueChanged, so the listener has to be attached before
                 // this line.
                 if (cur_sel == 0)
                 {
-                    dragondata.GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+                    act_toggle.GetComponent<UnityEngine.UI.Toggle>().isOn = true;
                 }
 
                 template_icon t_icon = Singleton<DataController>.Instance.list_icon.Find(q => q.icon_template_id == act.activity_template_name_icon);
                 if (t_icon != null)
                 {
-                    UnityEngine.UI.Image icon = GameTool.FindTheChild(dragondata, "Background").GetComponent<Image>();
-                    UnityEngine.UI.Image icon_check = GameTool.FindTheChild(dragondata, "Checkmark").GetComponent<Image>();
+                    UnityEngine.UI.Image icon = GameTool.FindTheChild(act_toggle, "Background").GetComponent<Image>();
+                    UnityEngine.UI.Image icon_check = GameTool.FindTheChild(act_toggle, "Checkmark").GetComponent<Image>();
                     icon.overrideSprite = UIManager.GetInstance().GetSprite(t_icon.icon_file_name);
                     icon_check.overrideSprite = UIManager.GetInstance().GetSprite(t_icon.icon_file_name + "_c");
                     // Toggles whose icon template is missing stay inactive, although they are
                     // still created and may already be selected.
-                    dragondata.SetActive(true);
+                    act_toggle.SetActive(true);
                 }
             }
         }

@@ -118,8 +118,8 @@ public class RankUI : BaseUI
         for (int i = 0; i < data.Count; i++)
         {
             map_rank item = data[i];
-            GameObject dragondata = GameObject.Instantiate(itemdata);
-            dragondata.transform.SetParent(itemdata.transform.parent, false);
+            GameObject rank_row = GameObject.Instantiate(itemdata);
+            rank_row.transform.SetParent(itemdata.transform.parent, false);
             // The player's own rank is computed here but stays 0 when the player is absent from
             // the list.
             if (item.account_instance_id == Player.uid) {
@@ -128,28 +128,28 @@ public class RankUI : BaseUI
             // Only the first row swaps to the alternate frame.
             if (i == 0)
             {
-                GameTool.FindTheChild(dragondata, "img_fr").gameObject.SetActive(false);
-                GameTool.FindTheChild(dragondata, "img_fr1").gameObject.SetActive(true);
+                GameTool.FindTheChild(rank_row, "img_fr").gameObject.SetActive(false);
+                GameTool.FindTheChild(rank_row, "img_fr1").gameObject.SetActive(true);
             }
             // Ranks 1 to 3 use medal sprites named "rank1" to "rank3"; rank 4 onward shows the
             // number, e.g. index 3 shows "4".
             if (i <= 2)
             {
-                GameTool.FindTheChild(dragondata, "img_rank").GetComponent<Image>().sprite= UIManager.GetInstance().GetSprite("rank" + (i + 1).ToString());
-                GameTool.FindTheChild(dragondata, "txt_rank").parent.gameObject.SetActive(false);
-                GameTool.FindTheChild(dragondata, "img_rank").gameObject.SetActive(true);
+                GameTool.FindTheChild(rank_row, "img_rank").GetComponent<Image>().sprite= UIManager.GetInstance().GetSprite("rank" + (i + 1).ToString());
+                GameTool.FindTheChild(rank_row, "txt_rank").parent.gameObject.SetActive(false);
+                GameTool.FindTheChild(rank_row, "img_rank").gameObject.SetActive(true);
             }
             else
             {
-                GameTool.FindTheChild(dragondata, "img_rank").gameObject.SetActive(false);
-                GameTool.FindTheChild(dragondata, "txt_rank").GetComponent<Text>().text = (i + 1).ToString();
-                GameTool.FindTheChild(dragondata, "txt_rank").parent.gameObject.SetActive(true);
+                GameTool.FindTheChild(rank_row, "img_rank").gameObject.SetActive(false);
+                GameTool.FindTheChild(rank_row, "txt_rank").GetComponent<Text>().text = (i + 1).ToString();
+                GameTool.FindTheChild(rank_row, "txt_rank").parent.gameObject.SetActive(true);
             }
-            GameTool.FindTheChild(dragondata, "txt_name").GetComponent<Text>().text = item.account_nick_name;
-            GameTool.FindTheChild(dragondata, "txt_level").GetComponent<Text>().text = item.account_level.ToString();
-            GameTool.FindTheChild(dragondata, "txt_ls").GetComponent<Text>().text = item.win_clain_top.ToString();
-            UIManager.GetInstance().LoadAsyncImage(item.account_head_image, GameTool.FindTheChild(dragondata, "img_head").GetComponent<Image>());
-            dragondata.SetActive(true);
+            GameTool.FindTheChild(rank_row, "txt_name").GetComponent<Text>().text = item.account_nick_name;
+            GameTool.FindTheChild(rank_row, "txt_level").GetComponent<Text>().text = item.account_level.ToString();
+            GameTool.FindTheChild(rank_row, "txt_ls").GetComponent<Text>().text = item.win_clain_top.ToString();
+            UIManager.GetInstance().LoadAsyncImage(item.account_head_image, GameTool.FindTheChild(rank_row, "img_head").GetComponent<Image>());
+            rank_row.SetActive(true);
 
         }
         

@@ -89,13 +89,13 @@ public class RoleUI : BaseUI
         {
             foreach (var titem in Singleton<DataController>.Instance.list_role)
             {
-                GameObject dragondata = GameObject.Instantiate(itemdata);
-                dragondata.transform.SetParent(itemdata.transform.parent, false);
-                dragondata.name = "role_" + titem.role_template_id;
+                GameObject role_row = GameObject.Instantiate(itemdata);
+                role_row.transform.SetParent(itemdata.transform.parent, false);
+                role_row.name = "role_" + titem.role_template_id;
                 // Count of owned instances of this template; 0 means locked, which shows the mask
                 // and the "_0" head and "_2" name icons.
                 var isown = Player.account_data.role_instance_list.FindAll(q => q.role_template_id == titem.role_template_id).Count;
-                GameTool.FindTheChild(dragondata, "img_mask").gameObject.SetActive(isown == 0);
+                GameTool.FindTheChild(role_row, "img_mask").gameObject.SetActive(isown == 0);
                 template_icon title = Singleton<DataController>.Instance.list_icon.Find(q => q.icon_template_id == titem.role_head_image_id);
                 if (title != null)
                 {
@@ -103,16 +103,16 @@ public class RoleUI : BaseUI
                     // when locked, "r1" and "r1_1" when owned.
                     string name_head = isown == 0 ? title.icon_file_name + "_0" : title.icon_file_name;
                     string name_name = isown == 0 ? title.icon_file_name + "_2" : title.icon_file_name + "_1";
-                    GameTool.FindTheChild(dragondata, "img_head").GetComponent<Image>().sprite = UIManager.GetInstance().GetIcon(name_head);
-                    GameTool.FindTheChild(dragondata, "role_name").GetComponent<Image>().sprite = UIManager.GetInstance().GetIcon(name_name);
+                    GameTool.FindTheChild(role_row, "img_head").GetComponent<Image>().sprite = UIManager.GetInstance().GetIcon(name_head);
+                    GameTool.FindTheChild(role_row, "role_name").GetComponent<Image>().sprite = UIManager.GetInstance().GetIcon(name_name);
                 }
 
-                Toggle tg = dragondata.GetComponent<Toggle>();
-                tg.onValueChanged.AddListener(delegate (bool value) { Role_Clieck(dragondata); });
+                Toggle tg = role_row.GetComponent<Toggle>();
+                tg.onValueChanged.AddListener(delegate (bool value) { Role_Clieck(role_row); });
 
                 if (is_all || isown>0)
                 {
-                    dragondata.SetActive(true);
+                    role_row.SetActive(true);
                 }
                 var role = titem.role_template_id;
                 // Assumes exactly one owned character has role_state 1; with none, Find returns
@@ -123,7 +123,7 @@ public class RoleUI : BaseUI
                     is_click = false;
                     // Turning this on fires the listener synchronously, so is_click must be
                     // cleared first to avoid opening the skin screen.
-                    dragondata.GetComponent<Toggle>().isOn = true;
+                    role_row.GetComponent<Toggle>().isOn = true;
 
                 }
 
@@ -239,22 +239,22 @@ public class RoleUI : BaseUI
                     foreach(var ditem in readobj.data.list_role)
                     {
                          
-                        GameObject dragondata = GameTool.FindTheChild(role_scroll, "role_" + ditem.role_template_id).gameObject;
+                        GameObject role_row = GameTool.FindTheChild(role_scroll, "role_" + ditem.role_template_id).gameObject;
                        
-                        if (dragondata != null)
+                        if (role_row != null)
                         {
                             template_role role = Singleton<DataController>.Instance.list_role.Find(q => q.role_template_id == ditem.role_template_id);
                             template_icon title = Singleton<DataController>.Instance.list_icon.Find(q => q.icon_template_id == role.role_head_image_id);
                             var isown=Player.account_data.role_instance_list.FindAll(q => q.role_template_id == ditem.role_template_id).Count;
                             // Every role returned is owned, so the mask is cleared
                             // unconditionally.
-                            GameTool.FindTheChild(dragondata, "img_mask").gameObject.SetActive(false);
+                            GameTool.FindTheChild(role_row, "img_mask").gameObject.SetActive(false);
 
-                            Image img = GameTool.FindTheChild(dragondata, "img_head").GetComponent<Image>();
+                            Image img = GameTool.FindTheChild(role_row, "img_head").GetComponent<Image>();
                             string name_head = isown == 0 ? title.icon_file_name + "_0" : title.icon_file_name;
                             img.sprite= UIManager.GetInstance().GetIcon(name_head);
                             string name_name = isown == 0 ? title.icon_file_name + "_2" : title.icon_file_name + "_1";
-                            GameTool.FindTheChild(dragondata, "role_name").GetComponent<Image>().sprite = UIManager.GetInstance().GetIcon(name_name);
+                            GameTool.FindTheChild(role_row, "role_name").GetComponent<Image>().sprite = UIManager.GetInstance().GetIcon(name_name);
                         }
                     }
                    

@@ -130,50 +130,50 @@ public class SkinUI : BaseUI
         List<template_skin> list_t = Singleton<DataController>.Instance.list_skin.FindAll(q => q.role_template_id == role_temple_id);
         foreach (template_skin titem in list_t)
         {
-            GameObject dragondata = GameObject.Instantiate(itemdata);
-            dragondata.transform.SetParent(itemdata.transform.parent, false);
+            GameObject skin_row = GameObject.Instantiate(itemdata);
+            skin_row.transform.SetParent(itemdata.transform.parent, false);
             // The "skin_<id>" name is a contract. Role_Clieck splits it on '_' and expects exactly
             // two parts, and the get_skin_compose reply finds entries by this same name.
-            dragondata.name = "skin_" + titem.skin_template_id;
-            GameTool.FindTheChild(dragondata, "txt_name").GetComponent<Text>().text = titem.skin_init_name;
+            skin_row.name = "skin_" + titem.skin_template_id;
+            GameTool.FindTheChild(skin_row, "txt_name").GetComponent<Text>().text = titem.skin_init_name;
             data_skin_instance data_skin = Player.account_data.skin_instance_list.Find(q => q.skin_template_id == titem.skin_template_id);
             if (data_skin != null)
             {
                 if (data_skin.skin_state == 1)
                 {
-                    GameTool.FindTheChild(dragondata, "txt_state").GetComponent<Text>().text = "已穿戴";
+                    GameTool.FindTheChild(skin_row, "txt_state").GetComponent<Text>().text = "已穿戴";
                 }
                 if (data_skin.skin_state == 2)
                 {
-                    GameTool.FindTheChild(dragondata, "txt_state").GetComponent<Text>().text = "未穿戴";
+                    GameTool.FindTheChild(skin_row, "txt_state").GetComponent<Text>().text = "未穿戴";
                 }
                 if (data_skin.skin_state == 3)
                 {
-                    GameTool.FindTheChild(dragondata, "txt_state").GetComponent<Text>().text = "已过期";
+                    GameTool.FindTheChild(skin_row, "txt_state").GetComponent<Text>().text = "已过期";
                 }
                 // The lock image stays visible for expired skins (state 3) and for skins the
                 // player lacks. Only worn (1) and owned-but-not-worn (2) unlock it.
                 if (data_skin.skin_state == 1 || data_skin.skin_state == 2)
-                    GameTool.FindTheChild(dragondata, "img_lock").gameObject.SetActive(false);
+                    GameTool.FindTheChild(skin_row, "img_lock").gameObject.SetActive(false);
             }
             else
             {
-                GameTool.FindTheChild(dragondata, "txt_state").GetComponent<Text>().text = "未获得";
+                GameTool.FindTheChild(skin_row, "txt_state").GetComponent<Text>().text = "未获得";
             }
 
             template_icon t_icon = Singleton<DataController>.Instance.list_icon.Find(q => q.icon_template_id == titem.skin_head_image_id);
             if (t_icon != null)
             {
-                GameTool.FindTheChild(dragondata, "img_head").GetComponent<Image>().sprite = UIManager.GetInstance().GetIcon(t_icon.icon_file_name);
+                GameTool.FindTheChild(skin_row, "img_head").GetComponent<Image>().sprite = UIManager.GetInstance().GetIcon(t_icon.icon_file_name);
             }
-            Toggle toggle = dragondata.GetComponent<Toggle>();
+            Toggle toggle = skin_row.GetComponent<Toggle>();
 
             // Toggle fires on both select and deselect. Role_Clieck acts only when the toggle is
             // on, so deselecting the old entry does nothing.
             toggle.onValueChanged.AddListener(delegate (bool value) {
-                Role_Clieck(dragondata);
+                Role_Clieck(skin_row);
             });
-            dragondata.SetActive(true);
+            skin_row.SetActive(true);
         }
     }
     /// <summary>
@@ -479,18 +479,18 @@ public class SkinUI : BaseUI
         }
         if (eventCode == OpCode.get_role_unlock)
         {
-            CommObj<map_change_role> comm_dragon;
-            if (CommTool.ReadObj(message.ToString(), out comm_dragon))
+            CommObj<map_change_role> comm_change_role;
+            if (CommTool.ReadObj(message.ToString(), out comm_change_role))
             {
-                if (comm_dragon.code == 1)
+                if (comm_change_role.code == 1)
                 {
                     // Role, coin, diamond and skin lists are replaced wholesale with the server's
                     // copies. ShowSkin then rebuilds buttons and entries from them.
-                    Player.account_data.role_instance_list = comm_dragon.data.list_role;
-                    Player.account_data.account_instance.account_current_coin = comm_dragon.data.coin;
-                    Player.account_data.account_instance.account_current_diamond = comm_dragon.data.diamond;
+                    Player.account_data.role_instance_list = comm_change_role.data.list_role;
+                    Player.account_data.account_instance.account_current_coin = comm_change_role.data.coin;
+                    Player.account_data.account_instance.account_current_diamond = comm_change_role.data.diamond;
 
-                    Player.account_data.skin_instance_list = comm_dragon.data.list_skin;
+                    Player.account_data.skin_instance_list = comm_change_role.data.list_skin;
                     ShowSkin(role_temple_id);
                     // A coin_update message is raised so balances refresh after a successful
                     // reply.
@@ -499,7 +499,7 @@ public class SkinUI : BaseUI
                 }
                 else
                 {
-                    UIManager.GetInstance().ShowUI(EUiId.ToastUI, comm_dragon.msg);
+                    UIManager.GetInstance().ShowUI(EUiId.ToastUI, comm_change_role.msg);
                 }
             }
         }
@@ -557,20 +557,20 @@ public class SkinUI : BaseUI
                     // 使用中 instead of 已穿戴, and state 2 reads 已拥有 instead of 未穿戴.
                     foreach (data_skin_instance item in comm_skin_item.data.list_skin)
                     {
-                        GameObject dragon_root = GameTool.FindTheChild(skin_scroll, "skin_" + item.skin_template_id)?.gameObject;
-                        if (dragon_root != null)
+                        GameObject skin_row = GameTool.FindTheChild(skin_scroll, "skin_" + item.skin_template_id)?.gameObject;
+                        if (skin_row != null)
                         {
                             if (item.skin_state == 1)
                             {
-                                GameTool.FindTheChild(dragon_root, "txt_state").GetComponent<Text>().text = "使用中";
+                                GameTool.FindTheChild(skin_row, "txt_state").GetComponent<Text>().text = "使用中";
                             }
                             if (item.skin_state == 2)
                             {
-                                GameTool.FindTheChild(dragon_root, "txt_state").GetComponent<Text>().text = "已拥有";
+                                GameTool.FindTheChild(skin_row, "txt_state").GetComponent<Text>().text = "已拥有";
                             }
                             if (item.skin_state == 3)
                             {
-                                GameTool.FindTheChild(dragon_root, "txt_state").GetComponent<Text>().text = "已过期";
+                                GameTool.FindTheChild(skin_row, "txt_state").GetComponent<Text>().text = "已过期";
                             }
                         }
 
