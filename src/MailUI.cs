@@ -97,16 +97,16 @@ public class MailUI : BaseUI
             // The read-all reply is merged like a fetch, so server states replace local ones.
             if (eventCode == OpCode.mail_item_read_all)
             {
-                CommObj<List<MapMail>> shopobj = null;
-                if (CommTool.ReadObj<CommObj<List<MapMail>>>(message.ToString(), out shopobj))
+                CommObj<List<MapMail>> mailobj = null;
+                if (CommTool.ReadObj<CommObj<List<MapMail>>>(message.ToString(), out mailobj))
                 {
-                    if (shopobj.code == 1)
+                    if (mailobj.code == 1)
                     {
-                        BindMail(shopobj.data);
+                        BindMail(mailobj.data);
                     }
                     else
                     {
-                        ShowToast(shopobj.msg);
+                        ShowToast(mailobj.msg);
                       
 
                     }
@@ -114,25 +114,25 @@ public class MailUI : BaseUI
             }
             if (eventCode == OpCode.mail_get)
             {
-                CommObj<List<MapMail>> shopobj = null;
-                if (CommTool.ReadObj<CommObj<List<MapMail>>>(message.ToString(), out shopobj))
+                CommObj<List<MapMail>> mailobj = null;
+                if (CommTool.ReadObj<CommObj<List<MapMail>>>(message.ToString(), out mailobj))
                 {
-                    if (shopobj.code == 1)
+                    if (mailobj.code == 1)
                     {
-                        BindMail(shopobj.data);
+                        BindMail(mailobj.data);
                     }
                     else
                     {
-                        ShowToast(shopobj.msg);
+                        ShowToast(mailobj.msg);
                     }
                 }
             }
             if (eventCode == OpCode.mail_del_all)
             {
-                CommObj<List<MapMail>> shopobj = null;
-                if (CommTool.ReadObj<CommObj<List<MapMail>>>(message.ToString(), out shopobj))
+                CommObj<List<MapMail>> mailobj = null;
+                if (CommTool.ReadObj<CommObj<List<MapMail>>>(message.ToString(), out mailobj))
                 {
-                    if (shopobj.code == 1)
+                    if (mailobj.code == 1)
                     {
                         // The reply's data is not used; deletion is applied locally to states 2
                         // and 4.
@@ -141,7 +141,7 @@ public class MailUI : BaseUI
                     }
                     else
                     {
-                        ShowToast(shopobj.msg);
+                        ShowToast(mailobj.msg);
                     }
                 }
             }

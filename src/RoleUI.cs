@@ -96,13 +96,13 @@ public class RoleUI : BaseUI
                 // and the "_0" head and "_2" name icons.
                 var isown = Player.account_data.role_instance_list.FindAll(q => q.role_template_id == titem.role_template_id).Count;
                 GameTool.FindTheChild(role_row, "img_mask").gameObject.SetActive(isown == 0);
-                template_icon title = Singleton<DataController>.Instance.list_icon.Find(q => q.icon_template_id == titem.role_head_image_id);
-                if (title != null)
+                template_icon head_icon = Singleton<DataController>.Instance.list_icon.Find(q => q.icon_template_id == titem.role_head_image_id);
+                if (head_icon != null)
                 {
                     // Icon names derive from one base name, e.g. base "r1" gives "r1_0" and "r1_2"
                     // when locked, "r1" and "r1_1" when owned.
-                    string name_head = isown == 0 ? title.icon_file_name + "_0" : title.icon_file_name;
-                    string name_name = isown == 0 ? title.icon_file_name + "_2" : title.icon_file_name + "_1";
+                    string name_head = isown == 0 ? head_icon.icon_file_name + "_0" : head_icon.icon_file_name;
+                    string name_name = isown == 0 ? head_icon.icon_file_name + "_2" : head_icon.icon_file_name + "_1";
                     GameTool.FindTheChild(role_row, "img_head").GetComponent<Image>().sprite = UIManager.GetInstance().GetIcon(name_head);
                     GameTool.FindTheChild(role_row, "role_name").GetComponent<Image>().sprite = UIManager.GetInstance().GetIcon(name_name);
                 }
@@ -244,16 +244,16 @@ public class RoleUI : BaseUI
                         if (role_row != null)
                         {
                             template_role role = Singleton<DataController>.Instance.list_role.Find(q => q.role_template_id == ditem.role_template_id);
-                            template_icon title = Singleton<DataController>.Instance.list_icon.Find(q => q.icon_template_id == role.role_head_image_id);
+                            template_icon head_icon = Singleton<DataController>.Instance.list_icon.Find(q => q.icon_template_id == role.role_head_image_id);
                             var isown=Player.account_data.role_instance_list.FindAll(q => q.role_template_id == ditem.role_template_id).Count;
                             // Every role returned is owned, so the mask is cleared
                             // unconditionally.
                             GameTool.FindTheChild(role_row, "img_mask").gameObject.SetActive(false);
 
                             Image img = GameTool.FindTheChild(role_row, "img_head").GetComponent<Image>();
-                            string name_head = isown == 0 ? title.icon_file_name + "_0" : title.icon_file_name;
+                            string name_head = isown == 0 ? head_icon.icon_file_name + "_0" : head_icon.icon_file_name;
                             img.sprite= UIManager.GetInstance().GetIcon(name_head);
-                            string name_name = isown == 0 ? title.icon_file_name + "_2" : title.icon_file_name + "_1";
+                            string name_name = isown == 0 ? head_icon.icon_file_name + "_2" : head_icon.icon_file_name + "_1";
                             GameTool.FindTheChild(role_row, "role_name").GetComponent<Image>().sprite = UIManager.GetInstance().GetIcon(name_name);
                         }
                     }

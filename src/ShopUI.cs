@@ -167,13 +167,13 @@ public class ShopUI : BaseUI
 
     public void Role_Clieck(GameObject clcobject)
     {
-        var gameArgs = clcobject.name.Split('_');
+        var name_parts = clcobject.name.Split('_');
         // Names that do not split into exactly two parts are ignored.
-        if (gameArgs.Length == 2)
+        if (name_parts.Length == 2)
         {
-            if(gameArgs[0]== "shop")
+            if(name_parts[0]== "shop")
             {
-                PostMessage(GameDefine.http_logic, "{type:\"get_shop_buy\",account_instance_id:" + Player.uid + ",mall_goods_template_id:" + gameArgs[1] + "}");
+                PostMessage(GameDefine.http_logic, "{type:\"get_shop_buy\",account_instance_id:" + Player.uid + ",mall_goods_template_id:" + name_parts[1] + "}");
             }    
         }
     }

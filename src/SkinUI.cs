@@ -663,14 +663,14 @@ public class SkinUI : BaseUI
         int role_count = Singleton<DataController>.Instance.list_role.Count;
         if ((Singleton<DataController>.Instance.list_role != null) && (role_count > 1))
         {
-            List<template_role> rr = Singleton<DataController>.Instance.list_role.OrderBy(q => q.role_template_id).ToList();
+            List<template_role> sorted_roles = Singleton<DataController>.Instance.list_role.OrderBy(q => q.role_template_id).ToList();
             int getIndex = 0;
-            template_role tr = rr.Find(q => q.role_template_id == role_temple_id);
+            template_role tr = sorted_roles.Find(q => q.role_template_id == role_temple_id);
             if (tr != null)
             {
                 // If the current id is not in the list, the index stays 0. Right then lands on
                 // index 1, and left wraps to the last role.
-                getIndex = rr.IndexOf(tr);
+                getIndex = sorted_roles.IndexOf(tr);
             }
             getIndex = getIndex + addIndex;
             // The index wraps around at both ends. With 3 roles, index 2 plus 1 becomes 0, and
@@ -683,7 +683,7 @@ public class SkinUI : BaseUI
             {
                 getIndex = role_count - 1;
             }
-            template_role r_role = rr[getIndex];
+            template_role r_role = sorted_roles[getIndex];
             role_temple_id = r_role.role_template_id;
             // A skin chosen for the role before is not this role's.
             skin_template_id = 0;

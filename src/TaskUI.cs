@@ -252,24 +252,24 @@ public class TaskUI : BaseUI
                 }
                 if (cur_type == 2)
                 {
-                    template_daily_task temp_gr_task = Singleton<DataController>.Instance.list_daily_task.Find(q => q.task_daily_template_id == task.task_type_template_id);
+                    template_daily_task temp_daily_task = Singleton<DataController>.Instance.list_daily_task.Find(q => q.task_daily_template_id == task.task_type_template_id);
                     {
-                        if (temp_gr_task != null)
+                        if (temp_daily_task != null)
                         {
                             var obj = (GameObject)GameObject.Instantiate(itemdata);
                             obj.transform.SetParent(itemdata.transform.parent, false);
                             obj.name = "task_" + item.task_instance_id;
-                            GameTool.FindTheChild(obj, "txt_task_condition").GetComponent<Text>().text = temp_gr_task.task_daily_template_describe;
+                            GameTool.FindTheChild(obj, "txt_task_condition").GetComponent<Text>().text = temp_daily_task.task_daily_template_describe;
                             var btn_get = GameTool.FindTheChild(obj, "btn_grey").gameObject;
                             // Daily types 6 and 7 are share tasks. While running they show a share
                             // button instead of grey, and the button is renamed with the type so
                             // GetClick can pick the share text.
-                            if (temp_gr_task.task_daily_type == 6 || temp_gr_task.task_daily_type == 7)
+                            if (temp_daily_task.task_daily_type == 6 || temp_daily_task.task_daily_type == 7)
                             {
                                 if (item.task_state == (int)data_task_state.running)
                                 {
                                     btn_get = GameTool.FindTheChild(obj, "btn_share").gameObject;
-                                    btn_get.name = "btn_share_" + temp_gr_task.task_daily_type;
+                                    btn_get.name = "btn_share_" + temp_daily_task.task_daily_type;
                                     btn_get.GetComponent<Button>().onClick.AddListener(() => { GetClick(btn_get); });
                                 }
                             }
@@ -290,11 +290,11 @@ public class TaskUI : BaseUI
                             int pass = item.task_variable.Value;
                             // This uses the same scaling as achievement rows, and a zero param_one
                             // gives Infinity or NaN.
-                            float count = (float)pass / (float)temp_gr_task.task_daily_param_one;
+                            float count = (float)pass / (float)temp_daily_task.task_daily_param_one;
                             GameTool.FindTheChild(obj, "sd_pass").GetComponent<Slider>().value = count * 100;
-                            GameTool.FindTheChild(obj, "txt_task_pass").GetComponent<Text>().text = pass.ToString() + "/" + temp_gr_task.task_daily_param_one.ToString();
+                            GameTool.FindTheChild(obj, "txt_task_pass").GetComponent<Text>().text = pass.ToString() + "/" + temp_daily_task.task_daily_param_one.ToString();
 
-                            template_item_drop item_drop = Singleton<DataController>.Instance.list_itemdrop.Find(q => q.item_drop_template_id == temp_gr_task.item_drop_group_id);
+                            template_item_drop item_drop = Singleton<DataController>.Instance.list_itemdrop.Find(q => q.item_drop_template_id == temp_daily_task.item_drop_group_id);
                             if (item_drop != null)
                             {
                                 List<template_item_drop_group> itemdrop_group_list = Singleton<DataController>.Instance.list_itemdrop_group.FindAll(q => q.item_drop_group_id == item_drop.item_drop_group_id);

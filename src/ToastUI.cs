@@ -35,11 +35,11 @@ public class ToastUI : BaseUI
     {
         // data must be a string; any other type throws InvalidCastException here.
         txt_msg.text = (string)data;
-        float width = txt_msg.preferredHeight;
+        float height = txt_msg.preferredHeight;
         RectTransform rect = GameTool.FindTheChild(gameObject, "toast_bg").GetComponent<RectTransform>();
         // Only the height follows the text: preferred height plus 200 padding, e.g. 60 gives 260.
         // The width stays as laid out.
-        rect.sizeDelta = new Vector2(rect.sizeDelta.x, width+200);
+        rect.sizeDelta = new Vector2(rect.sizeDelta.x, height+200);
 
     }
     public override void BtnClieck(GameObject objclieck)
