@@ -184,7 +184,7 @@ public class ActivityUI : BaseUI
                     //分享的任务类型为6或者7
                     if(data.task_type==6|| data.task_type == 7)
                     {
-                        if (data.task_state == 1)
+                        if (data.task_state == (int)data_task_state.running)
                         {
                             btn_get = GameTool.FindTheChild(txt_clone, "btn_share").gameObject;
                             btn_get.name = "btn_share_"+data.task_type;
@@ -197,7 +197,7 @@ public class ActivityUI : BaseUI
                         }
                     }
 
-                    if (data.task_state==2)
+                    if (data.task_state==(int)data_task_state.onComplete)
                     {
                         btn_get = GameTool.FindTheChild(txt_clone, "btn_get").gameObject;
                         btn_get.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
@@ -206,7 +206,7 @@ public class ActivityUI : BaseUI
                         });
                     }
 
-                    if (data.task_state == 3)
+                    if (data.task_state == (int)data_task_state.finished)
                     {
                         btn_get = GameTool.FindTheChild(txt_clone, "btn_aready").gameObject;
                     }

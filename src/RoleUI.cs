@@ -117,7 +117,7 @@ public class RoleUI : BaseUI
                 var role = titem.role_template_id;
                 // Assumes exactly one owned character has role_state 1; with none, Find returns
                 // null and this throws.
-                var seltemple = Player.account_data.role_instance_list.Find(q => q.role_state == 1).role_template_id;
+                var seltemple = Player.account_data.role_instance_list.Find(q => q.role_state == (int)ERoleStatus.enable).role_template_id;
                 if (role == seltemple)
                 {
                     is_click = false;
@@ -131,7 +131,7 @@ public class RoleUI : BaseUI
         }
         if (itemdata.transform.parent.childCount > 1)
         {
-            int seltemple_id = Player.account_data.role_instance_list.Find(q => q.role_state == 1).role_template_id.Value;
+            int seltemple_id = Player.account_data.role_instance_list.Find(q => q.role_state == (int)ERoleStatus.enable).role_template_id.Value;
             string selname = "role_" + seltemple_id.ToString();
             Transform tsf=itemdata.transform.parent;
             // Starts at 1 to skip the template at child index 0.
@@ -281,7 +281,7 @@ public class RoleUI : BaseUI
                 if (readobj.code == 1)
                 {
                     Player.account_data.role_instance_list = readobj.data;
-                    int seltemple_id = Player.account_data.role_instance_list.Find(q => q.role_state == 1).role_template_id.Value;
+                    int seltemple_id = Player.account_data.role_instance_list.Find(q => q.role_state == (int)ERoleStatus.enable).role_template_id.Value;
                   
                     UIManager.GetInstance().processSocketMsg(new SocketMsg(OpCode.coin_update, 1));
                     // A successful switch closes this screen; the new selection is not redrawn

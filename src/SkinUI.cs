@@ -139,7 +139,7 @@ public class SkinUI : BaseUI
             data_skin_instance data_skin = Player.account_data.skin_instance_list.Find(q => q.skin_template_id == titem.skin_template_id);
             if (data_skin != null)
             {
-                if (data_skin.skin_state == 1)
+                if (data_skin.skin_state == (int)ESkinStatus.enable)
                 {
                     GameTool.FindTheChild(skin_row, "txt_state").GetComponent<Text>().text = "已穿戴";
                 }
@@ -153,7 +153,7 @@ public class SkinUI : BaseUI
                 }
                 // The lock image stays visible for expired skins (state 3) and for skins the
                 // player lacks. Only worn (1) and owned-but-not-worn (2) unlock it.
-                if (data_skin.skin_state == 1 || data_skin.skin_state == 2)
+                if (data_skin.skin_state == (int)ESkinStatus.enable || data_skin.skin_state == 2)
                     GameTool.FindTheChild(skin_row, "img_lock").gameObject.SetActive(false);
             }
             else
@@ -560,7 +560,7 @@ public class SkinUI : BaseUI
                         GameObject skin_row = GameTool.FindTheChild(skin_scroll, "skin_" + item.skin_template_id)?.gameObject;
                         if (skin_row != null)
                         {
-                            if (item.skin_state == 1)
+                            if (item.skin_state == (int)ESkinStatus.enable)
                             {
                                 GameTool.FindTheChild(skin_row, "txt_state").GetComponent<Text>().text = "使用中";
                             }
