@@ -390,7 +390,7 @@ public class ActivityUI : BaseUI
             CommObj<MapActivity> obj = null;
             if (CommTool.ReadObj<CommObj<MapActivity>>(message.ToString(), out obj))
             {
-                if (obj.code == 1)
+                if (obj.code == (int)Rsp_Code.ok)
                 {
                     // The player's activity state is replaced only by non-null data, which also
                     // rebuilds the list.
@@ -408,7 +408,7 @@ public class ActivityUI : BaseUI
             CommObj<TastModel> obj = null;
             if (CommTool.ReadObj<CommObj<TastModel>>(message.ToString(), out obj))
             {
-                if (obj.code == 1)
+                if (obj.code == (int)Rsp_Code.ok)
                 {
                     Player.acitivity.list_task = obj.data.list_task;
                     // Claimed rewards are handed to UIManager along with the updated task list.

@@ -116,7 +116,7 @@ public class ChargeUI: BaseUI
             CommObj<string> res = null;
             if (CommTool.ReadObj(message.ToString(), out res))
             {
-                if (res.code == 1)
+                if (res.code == (int)Rsp_Code.ok)
                 {
                     GameTool.FindTheChild(pl_peacock, "txt_address").gameObject.
                             GetComponent<Text>().text = res.data;
@@ -138,7 +138,7 @@ public class ChargeUI: BaseUI
             CommObj<int> res = null;
             if (CommTool.ReadObj(message.ToString(), out res))
             {
-                if (res.code == 1)
+                if (res.code == (int)Rsp_Code.ok)
                 {
                     Player.account_data.account_instance.account_current_diamond = res.data;
                     UIManager.GetInstance().processSocketMsg(
@@ -156,7 +156,7 @@ public class ChargeUI: BaseUI
             CommObj<string> res = null;
             if (CommTool.ReadObj(message.ToString(), out res))
             {
-                if (res.code == 1)
+                if (res.code == (int)Rsp_Code.ok)
                 {
                     AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
                     AndroidJavaObject obj_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");

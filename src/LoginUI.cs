@@ -225,7 +225,7 @@ public class LoginUI : UICore.BaseUI
             /** 解包处理 */
             if (CommTool.ReadObj<CommObj<string>>(message.ToString(), out data))
             {
-                if (data.code == 1)
+                if (data.code == (int)Rsp_Code.ok)
                 {
                     //注册成功
                     Panel_Login.SetActive(true);
@@ -243,7 +243,7 @@ public class LoginUI : UICore.BaseUI
             /** 解包处理 */
             if (CommTool.ReadObj<CommObj<map_account_data>>(message.ToString(), out data))
             {
-                if (data.code == 1)
+                if (data.code == (int)Rsp_Code.ok)
                 {
                     Player.account_data = data.data;
                     Player.uid = data.data.account_instance_id;

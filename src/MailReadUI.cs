@@ -104,7 +104,7 @@ public class MailReadUI : BaseUI
             /** 解包处理 */
             if (CommTool.ReadObj<BridaNo.Model.CommObj<BridaNo.Model.map_win>>(message.ToString(), out data))
             {
-                if (data.code == 1)
+                if (data.code == (int)Rsp_Code.ok)
                 {
                     UIManager.GetInstance().UpdateMapWin(data.data);
                     ShowToast("领取成功！");
@@ -123,7 +123,7 @@ public class MailReadUI : BaseUI
             /** 解包处理 */
             if (CommTool.ReadObj<BridaNo.Model.CommObj<string>>(message.ToString(), out data))
             {
-                if (data.code == 1)
+                if (data.code == (int)Rsp_Code.ok)
                 {
                     DelLocalEmail();
                 }

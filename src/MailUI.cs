@@ -100,7 +100,7 @@ public class MailUI : BaseUI
                 CommObj<List<MapMail>> mailobj = null;
                 if (CommTool.ReadObj<CommObj<List<MapMail>>>(message.ToString(), out mailobj))
                 {
-                    if (mailobj.code == 1)
+                    if (mailobj.code == (int)Rsp_Code.ok)
                     {
                         BindMail(mailobj.data);
                     }
@@ -117,7 +117,7 @@ public class MailUI : BaseUI
                 CommObj<List<MapMail>> mailobj = null;
                 if (CommTool.ReadObj<CommObj<List<MapMail>>>(message.ToString(), out mailobj))
                 {
-                    if (mailobj.code == 1)
+                    if (mailobj.code == (int)Rsp_Code.ok)
                     {
                         BindMail(mailobj.data);
                     }
@@ -132,7 +132,7 @@ public class MailUI : BaseUI
                 CommObj<List<MapMail>> mailobj = null;
                 if (CommTool.ReadObj<CommObj<List<MapMail>>>(message.ToString(), out mailobj))
                 {
-                    if (mailobj.code == 1)
+                    if (mailobj.code == (int)Rsp_Code.ok)
                     {
                         // The reply's data is not used; deletion is applied locally to states 2
                         // and 4.
@@ -150,7 +150,7 @@ public class MailUI : BaseUI
                 CommObj<List<map_win>> updateobj = null;
                 if (CommTool.ReadObj<CommObj<List<map_win>>>(message.ToString(), out updateobj))
                 {
-                    if (updateobj.code == 1)
+                    if (updateobj.code == (int)Rsp_Code.ok)
                     {
                         // Each returned entry may replace the whole account instance, and its
                         // skins and items are merged by instance id: an existing entry is

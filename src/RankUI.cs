@@ -174,7 +174,7 @@ public class RankUI : BaseUI
             {
                 // Only code 1 counts as success; the result replaces any cached list under the
                 // same key, then the board redraws.
-                if (readobj.code == 1)
+                if (readobj.code == (int)Rsp_Code.ok)
                 {
                     if(Player.dic_dataonline.ContainsKey(eventCode.ToString()))
                     {

@@ -225,7 +225,7 @@ public class RoleUI : BaseUI
             CommObj<map_change_role> readobj = null;
             if (CommTool.ReadObj(message.ToString(), out readobj))
             {
-                if (readobj.code == 1)
+                if (readobj.code == (int)Rsp_Code.ok)
                 {
 
                     // Replaces local roles, coin, diamond and skins wholesale with the server copy
@@ -278,7 +278,7 @@ public class RoleUI : BaseUI
             CommObj<List<data_role_instance>> readobj = null;
             if (CommTool.ReadObj(message.ToString(), out readobj))
             {
-                if (readobj.code == 1)
+                if (readobj.code == (int)Rsp_Code.ok)
                 {
                     Player.account_data.role_instance_list = readobj.data;
                     int seltemple_id = Player.account_data.role_instance_list.Find(q => q.role_state == (int)ERoleStatus.enable).role_template_id.Value;

@@ -187,7 +187,7 @@ public class ShopUI : BaseUI
             {
                 // Only code 1 updates the player's state and shows the success toast; other codes
                 // and parse failures give no feedback here.
-                if(data.code == 1)
+                if(data.code == (int)Rsp_Code.ok)
                 {
                     UIManager.GetInstance().UpdateMapWin(data.data);
                     ShowToast("购买成功");

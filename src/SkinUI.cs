@@ -482,7 +482,7 @@ public class SkinUI : BaseUI
             CommObj<map_change_role> comm_change_role;
             if (CommTool.ReadObj(message.ToString(), out comm_change_role))
             {
-                if (comm_change_role.code == 1)
+                if (comm_change_role.code == (int)Rsp_Code.ok)
                 {
                     // Role, coin, diamond and skin lists are replaced wholesale with the server's
                     // copies. ShowSkin then rebuilds buttons and entries from them.
@@ -508,7 +508,7 @@ public class SkinUI : BaseUI
             CommObj<List<data_role_instance>> comm_role;
             if (CommTool.ReadObj(message.ToString(), out comm_role))
             {
-                if (comm_role.code == 1)
+                if (comm_role.code == (int)Rsp_Code.ok)
                 {
                     Player.account_data.role_instance_list = comm_role.data;
                     UIManager.GetInstance().processSocketMsg(new SocketMsg(OpCode.coin_update, 1));
@@ -526,7 +526,7 @@ public class SkinUI : BaseUI
             CommObj<List<data_skin_instance>> comm_skin_instance;
             if (CommTool.ReadObj(message.ToString(), out comm_skin_instance))
             {
-                if (comm_skin_instance.code == 1)
+                if (comm_skin_instance.code == (int)Rsp_Code.ok)
                 {
                     Player.account_data.skin_instance_list = comm_skin_instance.data;
                     UIManager.GetInstance().processSocketMsg(new SocketMsg(OpCode.coin_update, 1));
@@ -546,7 +546,7 @@ public class SkinUI : BaseUI
             //skin_instance_list 皮肤实例列表
             if (CommTool.ReadObj(message.ToString(), out comm_skin_item))
             {
-                if (comm_skin_item.code == 1)
+                if (comm_skin_item.code == (int)Rsp_Code.ok)
                 {
                     Player.account_data.skin_instance_list = comm_skin_item.data.list_skin;// skin_instance_list
                     Player.account_data.item_instance_list = comm_skin_item.data.list_item;// item_instance_list
