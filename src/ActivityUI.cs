@@ -77,7 +77,7 @@ public class ActivityUI : BaseUI
                 // cycle, 7201 seconds after the start gives 1, so a request fires. The window is
                 // below 2 because Timer runs once a second, so one tick should land in it per
                 // cycle.
-                int notime = (GetTimeTicks(DateTime.Now) - GetTimeTicks((DateTime)item.activity_start_date)) % item.activity_refresh_cycle;
+                int notime = (GetTimeTicks(DateTime.Now) - GetTimeTicks(item.activity_start_date)) % item.activity_refresh_cycle;
                 // This can match on two consecutive ticks (remainders 0 and 1), and each match
                 // sends a get_activity request. Before the start there is no cycle yet.
                 if (notime < 2 && item.activity_start_date <= DateTime.Now)

@@ -14,13 +14,12 @@ public class MailUI : BaseUI
     Dictionary<int, string> dicState;
     public MailUI()
     {
-        Dictionary<int, string> dic = new Dictionary<int, string>();
-        dic.Add(1, "未读");
-        dic.Add(2, "已读");
-        dic.Add(3, "未领取");
-        dic.Add(4, "已领取");
-        dic.Add(5, "已删除");
-        dicState = dic;
+        dicState = new Dictionary<int, string>();
+        dicState.Add(1, "未读");
+        dicState.Add(2, "已读");
+        dicState.Add(3, "未领取");
+        dicState.Add(4, "已领取");
+        dicState.Add(5, "已删除");
     }
     public override void InitUIOnAwake()
     {
@@ -50,9 +49,7 @@ public class MailUI : BaseUI
         {
           // The largest cached mail_instance_id is sent as the cursor; 0 is sent when the cache is
           // empty, so the server returns everything.
-          IOrderedEnumerable<MapMail> orderByDescending= Player.mail_local.OrderByDescending<MapMail,int>(q => q.mail_instance_id);
-
-            mail_instance_id = orderByDescending.First().mail_instance_id;
+            mail_instance_id = Player.mail_local.OrderByDescending<MapMail,int>(q => q.mail_instance_id).First().mail_instance_id;
         }
         PostMessage(GameDefine.http_mail, "{type:\"mail_get\",account_instance_id:" + Player.uid + ",mail_instance_id:" + mail_instance_id+"}");
     }
@@ -250,7 +247,7 @@ public class MailUI : BaseUI
         {
            
           
-            GameObject item_go = GameObject.Instantiate(item_obj) as GameObject;
+            GameObject item_go = GameObject.Instantiate(item_obj);
             item_go.transform.SetParent(item_obj.transform.parent, false);
             // The row is named after its mail id; DelMailByID, ReadAllEmail, DelAllReadEmail and
             // MailItemClick find it by that name.

@@ -189,7 +189,7 @@ public class TaskUI : BaseUI
                     {
                         if (temp_gr_task != null)
                         {
-                            var obj = (GameObject)GameObject.Instantiate(itemdata);
+                            var obj = GameObject.Instantiate(itemdata);
                             // false keeps the template's local position, scale and anchors rather
                             // than its world position.
                             obj.transform.SetParent(itemdata.transform.parent, false);
@@ -256,7 +256,7 @@ public class TaskUI : BaseUI
                     {
                         if (temp_daily_task != null)
                         {
-                            var obj = (GameObject)GameObject.Instantiate(itemdata);
+                            var obj = GameObject.Instantiate(itemdata);
                             obj.transform.SetParent(itemdata.transform.parent, false);
                             obj.name = "task_" + item.task_instance_id;
                             GameTool.FindTheChild(obj, "txt_task_condition").GetComponent<Text>().text = temp_daily_task.task_daily_template_describe;
