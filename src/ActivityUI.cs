@@ -170,23 +170,23 @@ public class ActivityUI : BaseUI
                     // Assumes every template task in the group has a matching player task
                     // instance; a missing one leaves data null and the next lines throw.
                     data_task_instance data = list_data.Find(q => q.task_template_id==item.task_activity_template_id);
-                    GameObject txt_clone = UnityEngine.Object.Instantiate<GameObject>(item_task);
-                    txt_clone.transform.SetParent(item_task.transform.parent, false);
-                    txt_clone.name = "task_" + data.task_instance_id;
+                    GameObject task_row = UnityEngine.Object.Instantiate<GameObject>(item_task);
+                    task_row.transform.SetParent(item_task.transform.parent, false);
+                    task_row.name = "task_" + data.task_instance_id;
 
-                    Text txt = GameTool.FindTheChild(txt_clone, "txt_task_condition").GetComponent<Text>();
+                    Text txt = GameTool.FindTheChild(task_row, "txt_task_condition").GetComponent<Text>();
                     txt.text = item.task_activity_template_describe;
                     // Defaults to the grey button; the state checks below swap in share (state 1
                     // on types 6/7), get (state 2) or already-claimed (state 3). Exactly one is
                     // then shown.
-                    GameObject btn_get = GameTool.FindTheChild(txt_clone, "btn_grey").gameObject;
+                    GameObject btn_get = GameTool.FindTheChild(task_row, "btn_grey").gameObject;
 
                     //分享的任务类型为6或者7
                     if(data.task_type==6|| data.task_type == 7)
                     {
                         if (data.task_state == (int)data_task_state.running)
                         {
-                            btn_get = GameTool.FindTheChild(txt_clone, "btn_share").gameObject;
+                            btn_get = GameTool.FindTheChild(task_row, "btn_share").gameObject;
                             btn_get.name = "btn_share_"+data.task_type;
                             // Each button gets a fresh listener on each clone, so the old rows
                             // must be removed first to avoid stacking clones.
@@ -199,7 +199,7 @@ public class ActivityUI : BaseUI
 
                     if (data.task_state==(int)data_task_state.onComplete)
                     {
-                        btn_get = GameTool.FindTheChild(txt_clone, "btn_get").gameObject;
+                        btn_get = GameTool.FindTheChild(task_row, "btn_get").gameObject;
                         btn_get.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
                         {
                             GetClick(btn_get);
@@ -208,7 +208,7 @@ public class ActivityUI : BaseUI
 
                     if (data.task_state == (int)data_task_state.finished)
                     {
-                        btn_get = GameTool.FindTheChild(txt_clone, "btn_aready").gameObject;
+                        btn_get = GameTool.FindTheChild(task_row, "btn_aready").gameObject;
                     }
 
                     btn_get.SetActive(true);
@@ -219,9 +219,9 @@ public class ActivityUI : BaseUI
                     // the slider's range is expected to be 0 to 100. A param_one of 0 gives
                     // Infinity or NaN.
                     float f = (float)val / (float)item.task_activity_param_one;
-                    Slider sd = GameTool.FindTheChild(txt_clone, "sd_pass").GetComponent<Slider>();
+                    Slider sd = GameTool.FindTheChild(task_row, "sd_pass").GetComponent<Slider>();
                     sd.value = f*100;
-                    Text txt_num = GameTool.FindTheChild(txt_clone, "txt_task_pass").GetComponent<Text>();
+                    Text txt_num = GameTool.FindTheChild(task_row, "txt_task_pass").GetComponent<Text>();
                     txt_num.text = val + "/" + item.task_activity_param_one;
 
                     template_item_drop item_drop=Singleton<DataController>.Instance.list_itemdrop.Find(q=>q.item_drop_template_id==item.item_drop_group_id);
@@ -229,7 +229,7 @@ public class ActivityUI : BaseUI
                     {
                         List<template_item_drop_group> tg_list_drop = Singleton<DataController>.Instance.list_itemdrop_group.FindAll(q=>q.item_drop_group_id==item_drop.item_drop_group_id);
 
-                        GameObject item_good = GameTool.FindTheChild(txt_clone, "item_good").gameObject;
+                        GameObject item_good = GameTool.FindTheChild(task_row, "item_good").gameObject;
                         // All drop entries write into the same item_good slot, so with several
                         // entries only the last one stays visible.
                         foreach (var titem in tg_list_drop)
@@ -251,7 +251,7 @@ public class ActivityUI : BaseUI
                             Debug.Log("item_good.activeself="+item_good.activeSelf);
                         }
                     }
-                    txt_clone.SetActive(true);
+                    task_row.SetActive(true);
 
                 }
             }

@@ -165,14 +165,14 @@ public class RoleUI : BaseUI
 
         // Character rows have names split into exactly "role" and an id; tab toggles fall through
         // to the checks below.
-        string[] roleid = clcobject.name.Split('_');
-        if (roleid.Length == 2 && roleid[0] == "role")
+        string[] name_parts = clcobject.name.Split('_');
+        if (name_parts.Length == 2 && name_parts[0] == "role")
         {
 
 
             if (clcobject.GetComponent<Toggle>().isOn)
             {
-                role_temple_id = Convert.ToInt32(roleid[1]);
+                role_temple_id = Convert.ToInt32(name_parts[1]);
                 //处理音效
                 template_role r_role = Singleton<DataController>.Instance.list_role.Find(q => q.role_template_id == role_temple_id);
                 if (r_role != null)

@@ -182,14 +182,14 @@ public class SkinUI : BaseUI
     /// <param name="clcobject"></param>
     public void Role_Clieck(GameObject clcobject)
     {
-        string[] newStr = clcobject.name.Split('_');
-        if (newStr.Length == 2 && newStr[0] == "skin")
+        string[] name_parts = clcobject.name.Split('_');
+        if (name_parts.Length == 2 && name_parts[0] == "skin")
         {
             if (clcobject.GetComponent<Toggle>().isOn)
             {
                 // The selected id is kept for the later compose, save and load/unload requests,
                 // which all send it.
-                skin_template_id = Convert.ToInt32(newStr[1]);
+                skin_template_id = Convert.ToInt32(name_parts[1]);
                 template_skin r_skin = Singleton<DataController>.Instance.list_skin.Find(q => q.skin_template_id == skin_template_id);
 
                 template_sound t_sound = Singleton<DataController>.Instance.list_sound.Find(q => q.sound_template_id == r_skin.skin_init_voice_id);
