@@ -14,13 +14,12 @@ public class MailUI : BaseUI
     Dictionary<int, string> dicState;
     public MailUI()
     {
-        Dictionary<int, string> dic = new Dictionary<int, string>();
-        dic.Add(1, "未读");
-        dic.Add(2, "已读");
-        dic.Add(3, "未领取");
-        dic.Add(4, "已领取");
-        dic.Add(5, "已删除");
-        dicState = dic;
+        dicState = new Dictionary<int, string>();
+        dicState.Add(1, "未读");
+        dicState.Add(2, "已读");
+        dicState.Add(3, "未领取");
+        dicState.Add(4, "已领取");
+        dicState.Add(5, "已删除");
     }
     public override void InitUIOnAwake()
     {
@@ -50,9 +49,7 @@ public class MailUI : BaseUI
         {
           // The largest cached mail_instance_id is sent as the cursor; 0 is sent when the cache is
           // empty, so the server returns everything.
-          IOrderedEnumerable<MapMail> orderByDescending= Player.mail_local.OrderByDescending<MapMail,int>(q => q.mail_instance_id);
-
-            mail_instance_id = orderByDescending.First().mail_instance_id;
+            mail_instance_id = Player.mail_local.OrderByDescending<MapMail,int>(q => q.mail_instance_id).First().mail_instance_id;
         }
         PostMessage(GameDefine.http_mail, "{type:\"mail_get\",account_instance_id:" + Player.uid + ",mail_instance_id:" + mail_instance_id+"}");
     }
@@ -97,16 +94,16 @@ public class MailUI : BaseUI
             // The read-all reply is merged like a fetch, so server states replace local ones.
             if (eventCode == OpCode.mail_item_read_all)
             {
-                CommObj<List<MapMail>> shopobj = null;
-                if (CommTool.ReadObj<CommObj<List<MapMail>>>(message.ToString(), out shopobj))
+                CommObj<List<MapMail>> mailobj = null;
+                if (CommTool.ReadObj<CommObj<List<MapMail>>>(message.ToString(), out mailobj))
                 {
-                    if (shopobj.code == 1)
+                    if (mailobj.code == (int)Rsp_Code.ok)
                     {
-                        BindMail(shopobj.data);
+                        BindMail(mailobj.data);
                     }
                     else
                     {
-                        ShowToast(shopobj.msg);
+                        ShowToast(mailobj.msg);
                       
 
                     }
@@ -114,25 +111,25 @@ public class MailUI : BaseUI
             }
             if (eventCode == OpCode.mail_get)
             {
-                CommObj<List<MapMail>> shopobj = null;
-                if (CommTool.ReadObj<CommObj<List<MapMail>>>(message.ToString(), out shopobj))
+                CommObj<List<MapMail>> mailobj = null;
+                if (CommTool.ReadObj<CommObj<List<MapMail>>>(message.ToString(), out mailobj))
                 {
-                    if (shopobj.code == 1)
+                    if (mailobj.code == (int)Rsp_Code.ok)
                     {
-                        BindMail(shopobj.data);
+                        BindMail(mailobj.data);
                     }
                     else
                     {
-                        ShowToast(shopobj.msg);
+                        ShowToast(mailobj.msg);
                     }
                 }
             }
             if (eventCode == OpCode.mail_del_all)
             {
-                CommObj<List<MapMail>> shopobj = null;
-                if (CommTool.ReadObj<CommObj<List<MapMail>>>(message.ToString(), out shopobj))
+                CommObj<List<MapMail>> mailobj = null;
+                if (CommTool.ReadObj<CommObj<List<MapMail>>>(message.ToString(), out mailobj))
                 {
-                    if (shopobj.code == 1)
+                    if (mailobj.code == (int)Rsp_Code.ok)
                     {
                         // The reply's data is not used; deletion is applied locally to states 2
                         // and 4.
@@ -141,7 +138,7 @@ public class MailUI : BaseUI
                     }
                     else
                     {
-                        ShowToast(shopobj.msg);
+                        ShowToast(mailobj.msg);
                     }
                 }
             }
@@ -150,7 +147,7 @@ public class MailUI : BaseUI
                 CommObj<List<map_win>> updateobj = null;
                 if (CommTool.ReadObj<CommObj<List<map_win>>>(message.ToString(), out updateobj))
                 {
-                    if (updateobj.code == 1)
+                    if (updateobj.code == (int)Rsp_Code.ok)
                     {
                         // Each returned entry may replace the whole account instance, and its
                         // skins and items are merged by instance id: an existing entry is
@@ -250,7 +247,7 @@ public class MailUI : BaseUI
         {
            
           
-            GameObject item_go = GameObject.Instantiate(item_obj) as GameObject;
+            GameObject item_go = GameObject.Instantiate(item_obj);
             item_go.transform.SetParent(item_obj.transform.parent, false);
             // The row is named after its mail id; DelMailByID, ReadAllEmail, DelAllReadEmail and
             // MailItemClick find it by that name.

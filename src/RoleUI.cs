@@ -89,41 +89,41 @@ public class RoleUI : BaseUI
         {
             foreach (var titem in Singleton<DataController>.Instance.list_role)
             {
-                GameObject dragondata = GameObject.Instantiate(itemdata);
-                dragondata.transform.SetParent(itemdata.transform.parent, false);
-                dragondata.name = "role_" + titem.role_template_id;
+                GameObject role_row = GameObject.Instantiate(itemdata);
+                role_row.transform.SetParent(itemdata.transform.parent, false);
+                role_row.name = "role_" + titem.role_template_id;
                 // Count of owned instances of this template; 0 means locked, which shows the mask
                 // and the "_0" head and "_2" name icons.
                 var isown = Player.account_data.role_instance_list.FindAll(q => q.role_template_id == titem.role_template_id).Count;
-                GameTool.FindTheChild(dragondata, "img_mask").gameObject.SetActive(isown == 0);
-                template_icon title = Singleton<DataController>.Instance.list_icon.Find(q => q.icon_template_id == titem.role_head_image_id);
-                if (title != null)
+                GameTool.FindTheChild(role_row, "img_mask").gameObject.SetActive(isown == 0);
+                template_icon head_icon = Singleton<DataController>.Instance.list_icon.Find(q => q.icon_template_id == titem.role_head_image_id);
+                if (head_icon != null)
                 {
                     // Icon names derive from one base name, e.g. base "r1" gives "r1_0" and "r1_2"
                     // when locked, "r1" and "r1_1" when owned.
-                    string name_head = isown == 0 ? title.icon_file_name + "_0" : title.icon_file_name;
-                    string name_name = isown == 0 ? title.icon_file_name + "_2" : title.icon_file_name + "_1";
-                    GameTool.FindTheChild(dragondata, "img_head").GetComponent<Image>().sprite = UIManager.GetInstance().GetIcon(name_head);
-                    GameTool.FindTheChild(dragondata, "role_name").GetComponent<Image>().sprite = UIManager.GetInstance().GetIcon(name_name);
+                    string name_head = isown == 0 ? head_icon.icon_file_name + "_0" : head_icon.icon_file_name;
+                    string name_name = isown == 0 ? head_icon.icon_file_name + "_2" : head_icon.icon_file_name + "_1";
+                    GameTool.FindTheChild(role_row, "img_head").GetComponent<Image>().sprite = UIManager.GetInstance().GetIcon(name_head);
+                    GameTool.FindTheChild(role_row, "role_name").GetComponent<Image>().sprite = UIManager.GetInstance().GetIcon(name_name);
                 }
 
-                Toggle tg = dragondata.GetComponent<Toggle>();
-                tg.onValueChanged.AddListener(delegate (bool value) { Role_Clieck(dragondata); });
+                Toggle tg = role_row.GetComponent<Toggle>();
+                tg.onValueChanged.AddListener(delegate (bool value) { Role_Clieck(role_row); });
 
                 if (is_all || isown>0)
                 {
-                    dragondata.SetActive(true);
+                    role_row.SetActive(true);
                 }
                 var role = titem.role_template_id;
                 // Assumes exactly one owned character has role_state 1; with none, Find returns
                 // null and this throws.
-                var seltemple = Player.account_data.role_instance_list.Find(q => q.role_state == 1).role_template_id;
+                var seltemple = Player.account_data.role_instance_list.Find(q => q.role_state == (int)ERoleStatus.enable).role_template_id;
                 if (role == seltemple)
                 {
                     is_click = false;
                     // Turning this on fires the listener synchronously, so is_click must be
                     // cleared first to avoid opening the skin screen.
-                    dragondata.GetComponent<Toggle>().isOn = true;
+                    role_row.GetComponent<Toggle>().isOn = true;
 
                 }
 
@@ -131,7 +131,7 @@ public class RoleUI : BaseUI
         }
         if (itemdata.transform.parent.childCount > 1)
         {
-            int seltemple_id = Player.account_data.role_instance_list.Find(q => q.role_state == 1).role_template_id.Value;
+            int seltemple_id = Player.account_data.role_instance_list.Find(q => q.role_state == (int)ERoleStatus.enable).role_template_id.Value;
             string selname = "role_" + seltemple_id.ToString();
             Transform tsf=itemdata.transform.parent;
             // Starts at 1 to skip the template at child index 0.
@@ -165,14 +165,14 @@ public class RoleUI : BaseUI
 
         // Character rows have names split into exactly "role" and an id; tab toggles fall through
         // to the checks below.
-        string[] roleid = clcobject.name.Split('_');
-        if (roleid.Length == 2 && roleid[0] == "role")
+        string[] name_parts = clcobject.name.Split('_');
+        if (name_parts.Length == 2 && name_parts[0] == "role")
         {
 
 
             if (clcobject.GetComponent<Toggle>().isOn)
             {
-                role_temple_id = Convert.ToInt32(roleid[1]);
+                role_temple_id = Convert.ToInt32(name_parts[1]);
                 //处理音效
                 template_role r_role = Singleton<DataController>.Instance.list_role.Find(q => q.role_template_id == role_temple_id);
                 if (r_role != null)
@@ -225,7 +225,7 @@ public class RoleUI : BaseUI
             CommObj<map_change_role> readobj = null;
             if (CommTool.ReadObj(message.ToString(), out readobj))
             {
-                if (readobj.code == 1)
+                if (readobj.code == (int)Rsp_Code.ok)
                 {
 
                     // Replaces local roles, coin, diamond and skins wholesale with the server copy
@@ -239,22 +239,22 @@ public class RoleUI : BaseUI
                     foreach(var ditem in readobj.data.list_role)
                     {
                          
-                        GameObject dragondata = GameTool.FindTheChild(role_scroll, "role_" + ditem.role_template_id).gameObject;
+                        GameObject role_row = GameTool.FindTheChild(role_scroll, "role_" + ditem.role_template_id).gameObject;
                        
-                        if (dragondata != null)
+                        if (role_row != null)
                         {
                             template_role role = Singleton<DataController>.Instance.list_role.Find(q => q.role_template_id == ditem.role_template_id);
-                            template_icon title = Singleton<DataController>.Instance.list_icon.Find(q => q.icon_template_id == role.role_head_image_id);
+                            template_icon head_icon = Singleton<DataController>.Instance.list_icon.Find(q => q.icon_template_id == role.role_head_image_id);
                             var isown=Player.account_data.role_instance_list.FindAll(q => q.role_template_id == ditem.role_template_id).Count;
                             // Every role returned is owned, so the mask is cleared
                             // unconditionally.
-                            GameTool.FindTheChild(dragondata, "img_mask").gameObject.SetActive(false);
+                            GameTool.FindTheChild(role_row, "img_mask").gameObject.SetActive(false);
 
-                            Image img = GameTool.FindTheChild(dragondata, "img_head").GetComponent<Image>();
-                            string name_head = isown == 0 ? title.icon_file_name + "_0" : title.icon_file_name;
+                            Image img = GameTool.FindTheChild(role_row, "img_head").GetComponent<Image>();
+                            string name_head = isown == 0 ? head_icon.icon_file_name + "_0" : head_icon.icon_file_name;
                             img.sprite= UIManager.GetInstance().GetIcon(name_head);
-                            string name_name = isown == 0 ? title.icon_file_name + "_2" : title.icon_file_name + "_1";
-                            GameTool.FindTheChild(dragondata, "role_name").GetComponent<Image>().sprite = UIManager.GetInstance().GetIcon(name_name);
+                            string name_name = isown == 0 ? head_icon.icon_file_name + "_2" : head_icon.icon_file_name + "_1";
+                            GameTool.FindTheChild(role_row, "role_name").GetComponent<Image>().sprite = UIManager.GetInstance().GetIcon(name_name);
                         }
                     }
                    
@@ -278,10 +278,10 @@ public class RoleUI : BaseUI
             CommObj<List<data_role_instance>> readobj = null;
             if (CommTool.ReadObj(message.ToString(), out readobj))
             {
-                if (readobj.code == 1)
+                if (readobj.code == (int)Rsp_Code.ok)
                 {
                     Player.account_data.role_instance_list = readobj.data;
-                    int seltemple_id = Player.account_data.role_instance_list.Find(q => q.role_state == 1).role_template_id.Value;
+                    int seltemple_id = Player.account_data.role_instance_list.Find(q => q.role_state == (int)ERoleStatus.enable).role_template_id.Value;
                   
                     UIManager.GetInstance().processSocketMsg(new SocketMsg(OpCode.coin_update, 1));
                     // A successful switch closes this screen; the new selection is not redrawn

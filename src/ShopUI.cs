@@ -167,13 +167,13 @@ public class ShopUI : BaseUI
 
     public void Role_Clieck(GameObject clcobject)
     {
-        var gameArgs = clcobject.name.Split('_');
+        var name_parts = clcobject.name.Split('_');
         // Names that do not split into exactly two parts are ignored.
-        if (gameArgs.Length == 2)
+        if (name_parts.Length == 2)
         {
-            if(gameArgs[0]== "shop")
+            if(name_parts[0]== "shop")
             {
-                PostMessage(GameDefine.http_logic, "{type:\"get_shop_buy\",account_instance_id:" + Player.uid + ",mall_goods_template_id:" + gameArgs[1] + "}");
+                PostMessage(GameDefine.http_logic, "{type:\"get_shop_buy\",account_instance_id:" + Player.uid + ",mall_goods_template_id:" + name_parts[1] + "}");
             }    
         }
     }
@@ -187,7 +187,7 @@ public class ShopUI : BaseUI
             {
                 // Only code 1 updates the player's state and shows the success toast; other codes
                 // and parse failures give no feedback here.
-                if(data.code == 1)
+                if(data.code == (int)Rsp_Code.ok)
                 {
                     UIManager.GetInstance().UpdateMapWin(data.data);
                     ShowToast("购买成功");

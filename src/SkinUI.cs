@@ -130,50 +130,50 @@ public class SkinUI : BaseUI
         List<template_skin> list_t = Singleton<DataController>.Instance.list_skin.FindAll(q => q.role_template_id == role_temple_id);
         foreach (template_skin titem in list_t)
         {
-            GameObject dragondata = GameObject.Instantiate(itemdata);
-            dragondata.transform.SetParent(itemdata.transform.parent, false);
+            GameObject skin_row = GameObject.Instantiate(itemdata);
+            skin_row.transform.SetParent(itemdata.transform.parent, false);
             // The "skin_<id>" name is a contract. Role_Clieck splits it on '_' and expects exactly
             // two parts, and the get_skin_compose reply finds entries by this same name.
-            dragondata.name = "skin_" + titem.skin_template_id;
-            GameTool.FindTheChild(dragondata, "txt_name").GetComponent<Text>().text = titem.skin_init_name;
+            skin_row.name = "skin_" + titem.skin_template_id;
+            GameTool.FindTheChild(skin_row, "txt_name").GetComponent<Text>().text = titem.skin_init_name;
             data_skin_instance data_skin = Player.account_data.skin_instance_list.Find(q => q.skin_template_id == titem.skin_template_id);
             if (data_skin != null)
             {
-                if (data_skin.skin_state == 1)
+                if (data_skin.skin_state == (int)ESkinStatus.enable)
                 {
-                    GameTool.FindTheChild(dragondata, "txt_state").GetComponent<Text>().text = "已穿戴";
+                    GameTool.FindTheChild(skin_row, "txt_state").GetComponent<Text>().text = "已穿戴";
                 }
                 if (data_skin.skin_state == 2)
                 {
-                    GameTool.FindTheChild(dragondata, "txt_state").GetComponent<Text>().text = "未穿戴";
+                    GameTool.FindTheChild(skin_row, "txt_state").GetComponent<Text>().text = "未穿戴";
                 }
                 if (data_skin.skin_state == 3)
                 {
-                    GameTool.FindTheChild(dragondata, "txt_state").GetComponent<Text>().text = "已过期";
+                    GameTool.FindTheChild(skin_row, "txt_state").GetComponent<Text>().text = "已过期";
                 }
                 // The lock image stays visible for expired skins (state 3) and for skins the
                 // player lacks. Only worn (1) and owned-but-not-worn (2) unlock it.
-                if (data_skin.skin_state == 1 || data_skin.skin_state == 2)
-                    GameTool.FindTheChild(dragondata, "img_lock").gameObject.SetActive(false);
+                if (data_skin.skin_state == (int)ESkinStatus.enable || data_skin.skin_state == 2)
+                    GameTool.FindTheChild(skin_row, "img_lock").gameObject.SetActive(false);
             }
             else
             {
-                GameTool.FindTheChild(dragondata, "txt_state").GetComponent<Text>().text = "未获得";
+                GameTool.FindTheChild(skin_row, "txt_state").GetComponent<Text>().text = "未获得";
             }
 
             template_icon t_icon = Singleton<DataController>.Instance.list_icon.Find(q => q.icon_template_id == titem.skin_head_image_id);
             if (t_icon != null)
             {
-                GameTool.FindTheChild(dragondata, "img_head").GetComponent<Image>().sprite = UIManager.GetInstance().GetIcon(t_icon.icon_file_name);
+                GameTool.FindTheChild(skin_row, "img_head").GetComponent<Image>().sprite = UIManager.GetInstance().GetIcon(t_icon.icon_file_name);
             }
-            Toggle toggle = dragondata.GetComponent<Toggle>();
+            Toggle toggle = skin_row.GetComponent<Toggle>();
 
             // Toggle fires on both select and deselect. Role_Clieck acts only when the toggle is
             // on, so deselecting the old entry does nothing.
             toggle.onValueChanged.AddListener(delegate (bool value) {
-                Role_Clieck(dragondata);
+                Role_Clieck(skin_row);
             });
-            dragondata.SetActive(true);
+            skin_row.SetActive(true);
         }
     }
     /// <summary>
@@ -182,14 +182,14 @@ public class SkinUI : BaseUI
     /// <param name="clcobject"></param>
     public void Role_Clieck(GameObject clcobject)
     {
-        string[] newStr = clcobject.name.Split('_');
-        if (newStr.Length == 2 && newStr[0] == "skin")
+        string[] name_parts = clcobject.name.Split('_');
+        if (name_parts.Length == 2 && name_parts[0] == "skin")
         {
             if (clcobject.GetComponent<Toggle>().isOn)
             {
                 // The selected id is kept for the later compose, save and load/unload requests,
                 // which all send it.
-                skin_template_id = Convert.ToInt32(newStr[1]);
+                skin_template_id = Convert.ToInt32(name_parts[1]);
                 template_skin r_skin = Singleton<DataController>.Instance.list_skin.Find(q => q.skin_template_id == skin_template_id);
 
                 template_sound t_sound = Singleton<DataController>.Instance.list_sound.Find(q => q.sound_template_id == r_skin.skin_init_voice_id);
@@ -479,18 +479,18 @@ public class SkinUI : BaseUI
         }
         if (eventCode == OpCode.get_role_unlock)
         {
-            CommObj<map_change_role> comm_dragon;
-            if (CommTool.ReadObj(message.ToString(), out comm_dragon))
+            CommObj<map_change_role> comm_change_role;
+            if (CommTool.ReadObj(message.ToString(), out comm_change_role))
             {
-                if (comm_dragon.code == 1)
+                if (comm_change_role.code == (int)Rsp_Code.ok)
                 {
                     // Role, coin, diamond and skin lists are replaced wholesale with the server's
                     // copies. ShowSkin then rebuilds buttons and entries from them.
-                    Player.account_data.role_instance_list = comm_dragon.data.list_role;
-                    Player.account_data.account_instance.account_current_coin = comm_dragon.data.coin;
-                    Player.account_data.account_instance.account_current_diamond = comm_dragon.data.diamond;
+                    Player.account_data.role_instance_list = comm_change_role.data.list_role;
+                    Player.account_data.account_instance.account_current_coin = comm_change_role.data.coin;
+                    Player.account_data.account_instance.account_current_diamond = comm_change_role.data.diamond;
 
-                    Player.account_data.skin_instance_list = comm_dragon.data.list_skin;
+                    Player.account_data.skin_instance_list = comm_change_role.data.list_skin;
                     ShowSkin(role_temple_id);
                     // A coin_update message is raised so balances refresh after a successful
                     // reply.
@@ -499,7 +499,7 @@ public class SkinUI : BaseUI
                 }
                 else
                 {
-                    UIManager.GetInstance().ShowUI(EUiId.ToastUI, comm_dragon.msg);
+                    UIManager.GetInstance().ShowUI(EUiId.ToastUI, comm_change_role.msg);
                 }
             }
         }
@@ -508,7 +508,7 @@ public class SkinUI : BaseUI
             CommObj<List<data_role_instance>> comm_role;
             if (CommTool.ReadObj(message.ToString(), out comm_role))
             {
-                if (comm_role.code == 1)
+                if (comm_role.code == (int)Rsp_Code.ok)
                 {
                     Player.account_data.role_instance_list = comm_role.data;
                     UIManager.GetInstance().processSocketMsg(new SocketMsg(OpCode.coin_update, 1));
@@ -526,7 +526,7 @@ public class SkinUI : BaseUI
             CommObj<List<data_skin_instance>> comm_skin_instance;
             if (CommTool.ReadObj(message.ToString(), out comm_skin_instance))
             {
-                if (comm_skin_instance.code == 1)
+                if (comm_skin_instance.code == (int)Rsp_Code.ok)
                 {
                     Player.account_data.skin_instance_list = comm_skin_instance.data;
                     UIManager.GetInstance().processSocketMsg(new SocketMsg(OpCode.coin_update, 1));
@@ -546,7 +546,7 @@ public class SkinUI : BaseUI
             //skin_instance_list 皮肤实例列表
             if (CommTool.ReadObj(message.ToString(), out comm_skin_item))
             {
-                if (comm_skin_item.code == 1)
+                if (comm_skin_item.code == (int)Rsp_Code.ok)
                 {
                     Player.account_data.skin_instance_list = comm_skin_item.data.list_skin;// skin_instance_list
                     Player.account_data.item_instance_list = comm_skin_item.data.list_item;// item_instance_list
@@ -557,20 +557,20 @@ public class SkinUI : BaseUI
                     // 使用中 instead of 已穿戴, and state 2 reads 已拥有 instead of 未穿戴.
                     foreach (data_skin_instance item in comm_skin_item.data.list_skin)
                     {
-                        GameObject dragon_root = GameTool.FindTheChild(skin_scroll, "skin_" + item.skin_template_id)?.gameObject;
-                        if (dragon_root != null)
+                        GameObject skin_row = GameTool.FindTheChild(skin_scroll, "skin_" + item.skin_template_id)?.gameObject;
+                        if (skin_row != null)
                         {
-                            if (item.skin_state == 1)
+                            if (item.skin_state == (int)ESkinStatus.enable)
                             {
-                                GameTool.FindTheChild(dragon_root, "txt_state").GetComponent<Text>().text = "使用中";
+                                GameTool.FindTheChild(skin_row, "txt_state").GetComponent<Text>().text = "使用中";
                             }
                             if (item.skin_state == 2)
                             {
-                                GameTool.FindTheChild(dragon_root, "txt_state").GetComponent<Text>().text = "已拥有";
+                                GameTool.FindTheChild(skin_row, "txt_state").GetComponent<Text>().text = "已拥有";
                             }
                             if (item.skin_state == 3)
                             {
-                                GameTool.FindTheChild(dragon_root, "txt_state").GetComponent<Text>().text = "已过期";
+                                GameTool.FindTheChild(skin_row, "txt_state").GetComponent<Text>().text = "已过期";
                             }
                         }
 
@@ -663,14 +663,14 @@ public class SkinUI : BaseUI
         int role_count = Singleton<DataController>.Instance.list_role.Count;
         if ((Singleton<DataController>.Instance.list_role != null) && (role_count > 1))
         {
-            List<template_role> rr = Singleton<DataController>.Instance.list_role.OrderBy(q => q.role_template_id).ToList();
+            List<template_role> sorted_roles = Singleton<DataController>.Instance.list_role.OrderBy(q => q.role_template_id).ToList();
             int getIndex = 0;
-            template_role tr = rr.Find(q => q.role_template_id == role_temple_id);
+            template_role tr = sorted_roles.Find(q => q.role_template_id == role_temple_id);
             if (tr != null)
             {
                 // If the current id is not in the list, the index stays 0. Right then lands on
                 // index 1, and left wraps to the last role.
-                getIndex = rr.IndexOf(tr);
+                getIndex = sorted_roles.IndexOf(tr);
             }
             getIndex = getIndex + addIndex;
             // The index wraps around at both ends. With 3 roles, index 2 plus 1 becomes 0, and
@@ -683,7 +683,7 @@ public class SkinUI : BaseUI
             {
                 getIndex = role_count - 1;
             }
-            template_role r_role = rr[getIndex];
+            template_role r_role = sorted_roles[getIndex];
             role_temple_id = r_role.role_template_id;
             // A skin chosen for the role before is not this role's.
             skin_template_id = 0;
