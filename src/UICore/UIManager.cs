@@ -1149,7 +1149,7 @@ namespace UICore
                 AudioSource aus = (AudioSource)src.GetComponent("AudioSource");
                 if (aus == null)
                 {
-                    aus = (AudioSource)(src.AddComponent<AudioSource>());
+                    aus = src.AddComponent<AudioSource>();
                 }
                 aus.clip = ac;
                 aus.minDistance = 1.0f;
@@ -1185,7 +1185,7 @@ namespace UICore
                 AudioSource aus = (AudioSource)this.gameObject.GetComponent("AudioSource");
                 if (aus == null)
                 {
-                    aus = (AudioSource)(this.gameObject.AddComponent<AudioSource>());
+                    aus = this.gameObject.AddComponent<AudioSource>();
                 }
                 aus.clip = ac;
                 aus.minDistance = 1.0f;
@@ -1498,7 +1498,7 @@ namespace UICore
                 if (detail != null) {
                     GameObject go = UIManager.GetInstance().GetRoleModel(detail.role_model_template_id);
                     // A missing model prefab leaves go null, and Instantiate then throws.
-                    GameObject instance = GameObject.Instantiate(go) as GameObject;
+                    GameObject instance = GameObject.Instantiate(go);
                     GameTool.RemoveAllChild (parent);
                     instance.name = "role_instance";
                     instance.transform.SetParent(parent.transform,false);
