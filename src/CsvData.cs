@@ -25,8 +25,6 @@ class CsvData {
                 strText = ab.text;
             }
         }
-        string[] colArr = strText.Split(new char[] { '\n' });
-
-        return colArr;
+        return strText.Split(new char[] { '\n' });
     }
 }

@@ -259,8 +259,7 @@ namespace UICore
                     click_obj= UnityEngine.GameObject.Instantiate(obj, this.gameObject.transform);
                 }
                 if (click_obj != null) {
-                    var mouselocal = Input.mousePosition;
-                    click_obj.transform.position = mouselocal;
+                    click_obj.transform.position = Input.mousePosition;
                     click_obj.SetActive(true);
                     click_obj.GetComponent<SkeletonGraphic>().AnimationState.ClearTracks();
                     // Clears the track first so a new click restarts the effect, then plays it
