@@ -1488,7 +1488,7 @@ namespace UICore
                 foreach (template_skin itemp in list_skin) {
                     // A skin counts only when exactly one matching instance is in state 1. The
                     // last qualifying skin sets the model and name.
-                    if (Player.account_data.skin_instance_list.FindAll ((data_skin_instance p) => {  return p.skin_template_id == itemp.skin_template_id && p.skin_state ==1; }).Count == 1) {                    
+                    if (Player.account_data.skin_instance_list.FindAll ((data_skin_instance p) => {  return p.skin_template_id == itemp.skin_template_id && p.skin_state == (int)ESkinStatus.enable; }).Count == 1) {                    
                         modelid = itemp.skin_init_model_id;
                         rolename = itemp.skin_init_name;
                     }
