@@ -48,7 +48,7 @@ public class ScrollRectCenterProxy : MonoBehaviour, IEndDragHandler, IDragHandle
         }
     }
 
-    private IScrollRect scrollRects
+    private IScrollRect centerHandler
     {
         get
         {
@@ -70,7 +70,7 @@ public class ScrollRectCenterProxy : MonoBehaviour, IEndDragHandler, IDragHandle
     /// </summary>
     public void InitComponent()
     {
-        onCenterItem += scrollRects.OnCenter;
+        onCenterItem += centerHandler.OnCenter;
         StartCoroutine(RefreshScrollview());      
     }
 
@@ -181,7 +181,7 @@ public class ScrollRectCenterProxy : MonoBehaviour, IEndDragHandler, IDragHandle
     /// Picks the child nearest the marker on the scroll axis; ties keep the lower index. Needs at
     /// least one child.
     /// </summary>
-    int ResoultRecentItemIndex()
+    int FindNearestItemIndex()
     {
         if (centerTransform == null)
         {
@@ -256,9 +256,9 @@ public class ScrollRectCenterProxy : MonoBehaviour, IEndDragHandler, IDragHandle
     void OnUpdateItemCenter()
     {
         // The nearest item is searched twice when it changes.
-        if (indexCenter != ResoultRecentItemIndex())
+        if (indexCenter != FindNearestItemIndex())
         {
-            indexCenter = ResoultRecentItemIndex();
+            indexCenter = FindNearestItemIndex();
             if (onCenterItem != null)
             {
                 onCenterItem(indexCenter);
