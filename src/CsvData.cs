@@ -19,10 +19,10 @@ class CsvData {
         AssetBundleLoader bundleLoader = new AssetBundleLoader(path, true);
         if (bundleLoader != null)
         {
-            TextAsset ab = bundleLoader.LoadAsset<TextAsset>(cfgName.ToLower());
-            if (ab != null)
+            TextAsset textAsset = bundleLoader.LoadAsset<TextAsset>(cfgName.ToLower());
+            if (textAsset != null)
             {
-                strText = ab.text;
+                strText = textAsset.text;
             }
         }
         return strText.Split(new char[] { '\n' });
