@@ -289,15 +289,15 @@ namespace UICore
             string path = Application.persistentDataPath + "/Shot4Share.png";
             ScreenCapture.CaptureScreenshot("Shot4Share.png");
             float time = Time.time;
-            bool b = false;
+            bool saved = false;
             // Waits for the capture file for at most 2 seconds of game time. If the file does not
             // appear in that time, nothing is shared.
             yield return new WaitUntil (() => {
-                b = File.Exists (path);
-                return b || (Time.time - time > 2f);
+                saved = File.Exists (path);
+                return saved || (Time.time - time > 2f);
             });
 
-            if (b) {
+            if (saved) {
                 scontent.SetImagePath (path);
                 this.sharetype = stype;
                 if (stype == 2) {
@@ -853,8 +853,8 @@ namespace UICore
             if (baseUI.IsNeedUpdateStack)
             {
                 List<EUiId> lst = null;
-                List<BaseUI> lst1 = new List<BaseUI>();
-                List<EUiId> lst2 = new List<EUiId>();
+                List<BaseUI> stackUIs = new List<BaseUI>();
+                List<EUiId> returnIds = new List<EUiId>();
 
                 UIReturnInfor pushItem = new UIReturnInfor();
 
@@ -877,7 +877,7 @@ namespace UICore
                         //判断UI是否需要添加到栈中
                         if (uiItem.Value.IsNeedUpdateStack)
                         {
-                            lst1.Add(uiItem.Value);
+                            stackUIs.Add(uiItem.Value);
                         }
                     }
 
@@ -891,20 +891,20 @@ namespace UICore
                     }
 
                     //如果添加到栈的UI列表不为空则对该列表排序并加入到栈中
-                    if (lst1.Count > 0)
+                    if (stackUIs.Count > 0)
                     {
                         // Sorted by ascending depth, so listReturn[0] is the lowest-depth screen.
                         // ClickReturn restores that one.
-                        lst1.Sort(delegate(BaseUI a, BaseUI b) {
+                        stackUIs.Sort(delegate(BaseUI a, BaseUI b) {
                             return a.CurrentDepth.CompareTo(b.CurrentDepth);
                         });
                         
-                        for (int i = 0; i < lst1.Count; i++) {
-                            lst2.Add(lst1[i].GetUiId);
+                        for (int i = 0; i < stackUIs.Count; i++) {
+                            returnIds.Add(stackUIs[i].GetUiId);
                         }
                         
                         pushItem.willBeShowUI = baseUI;
-                        pushItem.listReturn = lst2;
+                        pushItem.listReturn = returnIds;
                         stackReturnInfor.Push(pushItem);
                         
                     }
@@ -1063,12 +1063,12 @@ namespace UICore
             ls.Add(playId + "," +str);
             if (File.Exists(filepath))
             {
-                string[] str2 = File.ReadAllLines(filepath);
-                foreach (string ts in str2)
+                string[] lines = File.ReadAllLines(filepath);
+                foreach (string ts in lines)
                 {
-                    string[] ts2 = ts.Split(',');
+                    string[] fields = ts.Split(',');
                     // Lines are matched on the text before the first comma.
-                    if (ts2[0] != playId)
+                    if (fields[0] != playId)
                     {
                         ls.Add(ts);
                     }
@@ -1088,23 +1088,23 @@ namespace UICore
                 {
                     // Each line has the form "playId,k|v,k|v,...". A lone number n is stored as
                     // n→n. For example, "3,1|2,5" becomes {3: {1:2, 5:5}}.
-                    string[] ts2 = ts.Split(',');
-                    Dictionary<int, int> dic2 = new Dictionary<int, int>();
-                    for (int i = 1; i < ts2.Length; i++)
+                    string[] fields = ts.Split(',');
+                    Dictionary<int, int> entries = new Dictionary<int, int>();
+                    for (int i = 1; i < fields.Length; i++)
                     {
-                        string[] ts3 = ts2[i].Split('|');
-                        if (ts3.Length == 2)
+                        string[] pair = fields[i].Split('|');
+                        if (pair.Length == 2)
                         {
-                            dic2.Add(Convert.ToInt32(ts3[0]), Convert.ToInt32(ts3[1]));
+                            entries.Add(Convert.ToInt32(pair[0]), Convert.ToInt32(pair[1]));
                         }
                         else
                         { 
-                            dic2.Add(Convert.ToInt32(ts2[i]),Convert.ToInt32(ts2[i]));
+                            entries.Add(Convert.ToInt32(fields[i]),Convert.ToInt32(fields[i]));
                         }
                     }
                     // A non-numeric field throws here. A missing file returns null, not an empty
                     // map.
-                    ldic.Add(Convert.ToInt32(ts2[0]), dic2);
+                    ldic.Add(Convert.ToInt32(fields[0]), entries);
                 }
                 return ldic;
             }
@@ -1591,14 +1591,14 @@ namespace UICore
                     Player.account_data.skin_instance_list[Player.account_data.skin_instance_list.IndexOf (det)] = skin_item;
                 }
             }
-            foreach (data_item_instance list_item in data.list_sitem) {
+            foreach (data_item_instance item in data.list_sitem) {
                 data_item_instance det = Player.account_data.item_instance_list.Find ((data_item_instance q) => {
-                    return q.item_instance_id == list_item.item_instance_id;
+                    return q.item_instance_id == item.item_instance_id;
                 });
                 if (det == null) {
-                    Player.account_data.item_instance_list.Add (list_item);
+                    Player.account_data.item_instance_list.Add (item);
                 } else {
-                    Player.account_data.item_instance_list[Player.account_data.item_instance_list.IndexOf (det)] = list_item;
+                    Player.account_data.item_instance_list[Player.account_data.item_instance_list.IndexOf (det)] = item;
                 }
             }
             GetInstance().processSocketMsg(new SocketMsg (OpCode.coin_update,1));
