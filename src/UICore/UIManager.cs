@@ -1462,13 +1462,13 @@ namespace UICore
             ls_message = (string)message;
             if (!string.IsNullOrEmpty(ls_message))
             {
-                PostMoths(url, ls_message);
+                PostRequest(url, ls_message);
             }
         }
 
 
         //发送数据
-        public void PostMoths(string url, string param)
+        public void PostRequest(string url, string param)
         {
             StartCoroutine(PostData(url, param));
 
