@@ -126,25 +126,25 @@ namespace UICore
         /// </summary>
         public virtual void InitUIOnAwake()
         {
-            Transform t = GameTool.FindTheChild(this.gameObject, "top");
-            if (t != null)
+            Transform top = GameTool.FindTheChild(this.gameObject, "top");
+            if (top != null)
             {
                 //给机型的时候需要处理机型的偏移量
                 if (SystemInfo.deviceModel == "iPhone10,3" || SystemInfo.deviceModel == "iPhone10,6")
                 {
-                    Vector3 position = t.transform.localPosition;
+                    Vector3 position = top.transform.localPosition;
                     position.y -= 32;
-                    t.transform.localPosition = position;
+                    top.transform.localPosition = position;
                 }
-                Transform t2 = GameTool.FindTheChild(t.gameObject, "btn_add_gold");
-                Transform t3 = GameTool.FindTheChild(t.gameObject, "btn_add_zuan");
-                if (t2 != null)
+                Transform btnAddGold = GameTool.FindTheChild(top.gameObject, "btn_add_gold");
+                Transform btnAddZuan = GameTool.FindTheChild(top.gameObject, "btn_add_zuan");
+                if (btnAddGold != null)
                 {
-                    t2.gameObject.SetActive(false);
+                    btnAddGold.gameObject.SetActive(false);
                 }
-                if (t3 != null)
+                if (btnAddZuan != null)
                 {
-                    t3.gameObject.SetActive(false);
+                    btnAddZuan.gameObject.SetActive(false);
                 }
             }
         }
