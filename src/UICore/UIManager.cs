@@ -394,9 +394,9 @@ namespace UICore
             AssetBundle bundle = AssetBundle.LoadFromFile(GameTool.GetAssPath() + "sprite");
             yield return bundle;
             foreach (string tstr in ls_resour) {
-                Sprite gobj = bundle.LoadAsset<Sprite>(tstr);
-                yield return gobj;
-                dicsprite.Add(tstr, gobj);
+                Sprite sp = bundle.LoadAsset<Sprite>(tstr);
+                yield return sp;
+                dicsprite.Add(tstr, sp);
             }
             loadoknum++;
         }
